@@ -1,0 +1,7 @@
+namespace CnvSolsavanXmlAdvanced.CommonDirectConverter
+{
+    internal interface IAddElement
+    {
+        void Add();
+    }
+}

@@ -1,0 +1,8 @@
+namespace CnvSolsavanXmlAdvanced
+{
+    public interface IConverterDirect
+    {
+        void CreateSpecialFormParsers();
+        void ConvertFromKlicoToXmlDocument();
+    }
+}

@@ -1,0 +1,7 @@
+namespace CnvSolsavanXmlAdvanced
+{
+    public interface IConverterReverse
+    {
+        void ConvertFromXmlDocumentToSolsavan();
+    }
+}

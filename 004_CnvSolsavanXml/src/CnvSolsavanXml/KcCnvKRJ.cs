@@ -1,0 +1,209 @@
+using System.Xml;
+using System.Linq;
+using System.Collections.Generic;
+using System.Text;
+using System;
+using System.IO;
+using System.Windows;
+
+
+namespace CnvSolsavanXml
+{
+    class KcCnvKRJ : KcConverter
+    {
+        private StreamWriter swNomd;
+        public string outPath;
+
+        string TempPath;
+        string NomdPath;
+
+        void Init()
+        {
+            TempPath = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            NomdPath = Path.Combine(TempPath, Path.GetRandomFileName());
+            outPath = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(TempPath);
+            swNomd = new StreamWriter(NomdPath, true, Encoding.GetEncoding(866));
+        }
+
+        public override void ConvertFromXmlLine(string[] inl, out string[] outl)
+        {
+            try
+            {
+                outl = new string[1] { "" };
+                try
+                {
+                    LoadXmlNew(inl[0]);
+                    ReadRepParamsFromXmlLine(inl[0]);
+                }
+                catch (Exception e)
+                {
+                    throw new Exception("Ошибка чтения xml-файла\n" + e.Message);
+                }
+                PrgPubl.CurrentSolsavanCode = GetSolsavanCode(PrgPubl.CurrentXmlCode);
+
+                rep = new SolsaVanReport(PrgPubl.CurrentSolsavanCode, dRepDate, dtRepMake, dVersPO, sBnkRegN, sBnkFilN, sNameKo);
+
+                Console.WriteLine(DateTime.Now.ToLongTimeString() + " REKW ");
+                make_REKW();
+                makePrivate_REKW();
+                makeSolsavanForm();
+                Console.WriteLine(DateTime.Now.ToLongTimeString() + " OED ");
+                make_OED();
+                Console.WriteLine(DateTime.Now.ToLongTimeString() + " SOD ");
+                make_SOD();                
+                Console.WriteLine(DateTime.Now.ToLongTimeString() + " PROT ");
+                makeSolsavanProtocolLine(inl[0]);
+
+                Console.WriteLine(DateTime.Now.ToLongTimeString() + " POYASN2 ");
+                makeSolsavanPoyasnLine2(inl[0]);
+
+                Console.WriteLine(DateTime.Now.ToLongTimeString() + " SaveToLine ");
+                
+                outl[0] = "file://" + outPath;
+            }
+            catch (Exception e)
+            {
+                throw new Exception("Ошибка!!!!" + e.Message);
+            }
+        }
+
+        public override void makeSolsavanForm()
+        {
+            Init();
+
+            List<string> lst = new List<string>();
+            StringBuilder sb = new StringBuilder();
+
+            dRepDate = new DateTime(3001, 1, 1);
+            rep.setRepDate(new DateTime(3001, 1, 1));
+
+            List<string> docNoList = new List<string>()
+            { "РезидентыРазмещ",
+            "БРРазмещ"    ,
+            "РезидентыПривлеч",
+            "БРПривлеч",
+            "НерезидентыРазмещ",
+            "НерезидентыПривлеч"};
+
+            List<string> docNoVekselList = new List<string>()
+            { "РезидентыВекс",
+            "НерезидентыВекс"    };
+
+            XmlReader r = ReadXml.GetXmlReader(xmlstr);
+
+            try
+            {
+                using (r)
+                {
+                    r.MoveToContent();
+                    r.ReadToFollowing("Данные501");
+                    r.Read();
+
+                    //  свойства
+                    SolsavanStr kl = new SolsavanStr(31);
+
+
+                    while (!r.EOF)
+                    {
+                        if (docNoList.Contains(r.Name))
+                        {
+                            // Создаем поддерево для элемента
+                            XmlReader subR = r.ReadSubtree();
+                            // Цикл чтения из поддерева
+                            List<string> retList = MakeUch(subR);
+                            subR.Close();
+                            r.Skip();                           
+                            SaveToTemp(retList, swNomd);
+
+                            // Выход из цикла раздела
+                            if (r.NodeType == XmlNodeType.EndElement && r.Name == "Данные7504")
+                                break;
+
+                        }
+                        else if (docNoVekselList.Contains(r.Name))
+                        {
+                            r.Skip();
+                        }
+                        else
+                        {
+                            r.Read();
+                        }
+                    }
+
+
+                }
+            }
+            catch (Exception ex)
+            {
+                string s = ex.Message;                
+                Directory.Delete(TempPath, true);
+            }
+            finally
+            {
+                swNomd.Close();
+            }
+        }
+
+
+        List<string> MakeUch(XmlReader xmlReader)
+        {
+            List<string> lstResult = new List<string>();
+            List<string> tmp = new List<string>();
+
+            SolsavanStrKRJ kl = new SolsavanStrKRJ(30);
+
+            using (xmlReader)
+            {
+                bool bObrem = false;
+                string secVal = string.Empty;
+
+                while (xmlReader.Read())
+                {
+
+                    // КОДанные
+                    if (xmlReader.NodeType == XmlNodeType.Element)
+                    {
+                        if (xmlReader.IsStartElement("КОДанные"))
+                        {
+                            kl = new SolsavanStrKRJ(30); ;
+                            kl.KoDat(xmlReader);
+                        }
+                        else if (xmlReader.IsStartElement("ДанныеБС"))
+                        {
+                            kl.DatBS(xmlReader);
+                        }
+                        else if (xmlReader.IsStartElement("Обременение"))
+                        {
+                            bObrem = true;
+                            kl.Obrem(xmlReader);
+                        }
+                    }
+                    else if (xmlReader.NodeType == XmlNodeType.EndElement)
+                    {
+                        if (string.Compare(xmlReader.Name, "КОДанные", StringComparison.InvariantCulture) == 0)
+                        {
+                            if (!bObrem)
+                                lstResult.Add(kl.ToString());
+                            kl = new SolsavanStrKRJ(30);
+                        }
+                        else if (string.Compare(xmlReader.Name, "Обременение", StringComparison.InvariantCulture) == 0)
+                        {
+                            bObrem = true;
+                            lstResult.Add(kl.ToString());
+                            kl = new SolsavanStrKRJ(30);
+                        }
+                    }
+                }
+            }
+            return lstResult;
+        }
+
+
+        void SaveToTemp(List<string> lst, StreamWriter sw)
+        {
+            foreach (string s in lst)
+                sw.WriteLine(s);
+        }
+    }
+}
