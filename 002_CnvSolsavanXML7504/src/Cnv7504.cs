@@ -140,7 +140,7 @@ namespace CnvSolsavanXML7504
 
             try
             {
-                string findStrByName = this.daltaLix.FindStrByName("BEGIN_REPORT", RepBlockType.begin).FirstOrDefault();
+                string findStrByName = this.daltaLix.FindStrByName("BEGIN_REPORT", RepBlockType.RepStart).FirstOrDefault();
                 if (findStrByName == null)
                 {
                     throw new Exception("Раздел BEGIN_REPORT не найден.");
@@ -162,7 +162,7 @@ namespace CnvSolsavanXML7504
 
             try
             {
-                IEnumerable<int> lineNubmer = daltaLix.FindByName(" REKW ", RepBlockType.data);
+                IEnumerable<int> lineNubmer = daltaLix.FindByName(" REKW ", RepBlockType.FormRow);
                 if (!lineNubmer.Any())
                 {
                     throw new Exception("Раздел REKW не заполнен.");
@@ -178,7 +178,7 @@ namespace CnvSolsavanXML7504
 
             try
             {
-                IEnumerable<int> rekwn1 = this.daltaLix.FindByName(" REKWN1 ", RepBlockType.data);
+                IEnumerable<int> rekwn1 = this.daltaLix.FindByName(" REKWN1 ", RepBlockType.FormRow);
                 this.RekwN1 = new RekwN1(rekwn1.Select(i => daltaLix[i]));
             }
             catch (Exception ex)
@@ -190,7 +190,7 @@ namespace CnvSolsavanXML7504
 
             try
             {
-                IEnumerable<string[]> rekwn = this.daltaLix.FindByName("OED_N", RepBlockType.data).Select(i => daltaLix[i]);
+                IEnumerable<string[]> rekwn = this.daltaLix.FindByName("OED_N", RepBlockType.FormRow).Select(i => daltaLix[i]);
                 this.OedN = new OedN(rekwn);
             }
             catch (Exception ex)
@@ -202,7 +202,7 @@ namespace CnvSolsavanXML7504
 
             try
             {
-                IEnumerable<int> findByName = this.daltaLix.FindByName("REKWN1_V", RepBlockType.data);
+                IEnumerable<int> findByName = this.daltaLix.FindByName("REKWN1_V", RepBlockType.FormRow);
                 this.RekwN1V = new RekwN1V(this.daltaLix[findByName.FirstOrDefault()]);
             }
             catch (Exception ex)
@@ -214,7 +214,7 @@ namespace CnvSolsavanXML7504
 
             try
             {
-                IEnumerable<int> periond = this.daltaLix.FindByName("PERIOD_N", RepBlockType.data);
+                IEnumerable<int> periond = this.daltaLix.FindByName("PERIOD_N", RepBlockType.FormRow);
                 if (!periond.Any())
                 {
                     throw new Exception("Раздел PERIOD_N не заполнен.");
@@ -231,7 +231,7 @@ namespace CnvSolsavanXML7504
 
             try
             {
-                IEnumerable<int> findByName = this.daltaLix.FindByName("SOD_N", RepBlockType.data);
+                IEnumerable<int> findByName = this.daltaLix.FindByName("SOD_N", RepBlockType.FormRow);
                 if (!findByName.Any())
                 {
                     throw new Exception("Раздел SOD_N");
@@ -377,7 +377,7 @@ namespace CnvSolsavanXML7504
         /// <param name="xmlWriter">Объект записи xml</param>
         private void WriteProtokol(XmlWriter xmlWriter)
         {
-            IEnumerable<int> lineNumbers = this.daltaLix.FindByName("KN_PROT", RepBlockType.data);
+            IEnumerable<int> lineNumbers = this.daltaLix.FindByName("KN_PROT", RepBlockType.FormRow);
             if (!lineNumbers.Any())
             {
                 return;
@@ -398,7 +398,7 @@ namespace CnvSolsavanXML7504
                 xmlWriter.WriteStartElement("ПротоколКонтроля");
                 foreach (var lineNumber in lineNumbers)
                 {
-                    string strLine = this.daltaLix.Read(lineNumber);
+                    string strLine = this.daltaLix[lineNumber][0];
                     if (strLine.Contains(":"))
                     {
                         KnProt knProt = new KnProt(strLine);
@@ -413,7 +413,7 @@ namespace CnvSolsavanXML7504
         /// <param name="xmlWriter">Объект записи xml</param>
         private void WritePoyasn(XmlWriter xmlWriter)
         {
-            IEnumerable<int> strLines = this.daltaLix.FindByName("FTX", RepBlockType.data);
+            IEnumerable<int> strLines = this.daltaLix.FindByName("FTX", RepBlockType.FormRow);
             if (!strLines.Any())
             {
                 return;
@@ -422,7 +422,7 @@ namespace CnvSolsavanXML7504
             xmlWriter.WriteStartElement("Пояснение");
             foreach (int strLine in strLines)
             {
-                Text = Text + this.daltaLix.Read(strLine);
+                Text = Text + this.daltaLix[strLine][0];
             }
             xmlWriter.WriteString(Text);
             xmlWriter.WriteEndElement();
@@ -697,7 +697,7 @@ namespace CnvSolsavanXML7504
         /// <summary>Построение индекса раздела Nomd</summary>
         private void BuildNomdIndex()
         {
-            IEnumerable<int> lineNumbers = daltaLix.FindByName("UCH_NOMD", RepBlockType.data);
+            IEnumerable<int> lineNumbers = daltaLix.FindByName("UCH_NOMD", RepBlockType.FormRow);
             Index<int, int> nomdList = daltaLix.CreateIndex(NomdIndexName);
             foreach (int lineNumber in lineNumbers)
             {
@@ -709,7 +709,7 @@ namespace CnvSolsavanXML7504
         /// <summary>Построение индекса раздела Pred</summary>
         private void BuildPredIndex()
         {
-            IEnumerable<int> lineNumbers = daltaLix.FindByName("UCH_PRED", RepBlockType.data);
+            IEnumerable<int> lineNumbers = daltaLix.FindByName("UCH_PRED", RepBlockType.FormRow);
             Index<int, int> nomdList = daltaLix.CreateIndex(PredIndexName);
             foreach (int lineNumber in lineNumbers)
             {
@@ -721,7 +721,7 @@ namespace CnvSolsavanXML7504
         /// <summary>Построение индекса раздела Lizk</summary>
         private void BuildLizkIndex()
         {
-            IEnumerable<int> lineNumbers = daltaLix.FindByName("UCH_LIZK", RepBlockType.data);
+            IEnumerable<int> lineNumbers = daltaLix.FindByName("UCH_LIZK", RepBlockType.FormRow);
             Index<int, int> nomdList = daltaLix.CreateIndex(LizkIndexName);
             foreach (int lineNumber in lineNumbers)
             {
@@ -735,7 +735,7 @@ namespace CnvSolsavanXML7504
         {
             this.CountUch = 0;
             this.CountUchD1 = 0;
-            IEnumerable<int> lineNubmers = this.daltaLix.FindByName("UCH_F2", RepBlockType.data);
+            IEnumerable<int> lineNubmers = this.daltaLix.FindByName("UCH_F2", RepBlockType.FormRow);
             Index<int, int> founders = this.daltaLix.CreateIndex(FoundersIndexName);
             Index<int, int> shares = this.daltaLix.CreateIndex(SharesIndexName);
             Index<int, int> schets = this.daltaLix.CreateIndex(SchetIndexName);

@@ -28,7 +28,7 @@ namespace CnvSolsavanXML7504
                 Patronymic = s[12],
                 Adress = s[13] + s[14],
                 Phone = s[15],
-                Fax = s[15]
+                Fax = s[16]
             };
             //Паспорт
             this.Passport = new Passport
