@@ -10,7 +10,7 @@ runner="$packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
 cd tests/bin/Debug/net48
 xvfb=""
 command -v xvfb-run >/dev/null && xvfb="xvfb-run -a"
-$xvfb mono "$runner" CnvSolsavan.Tests.dll -noappdomain "$@" 2>&1 | tee /tmp/xunit-$$.log
+$xvfb mono "$runner" CnvSolsavan.Tests.dll "$@" 2>&1 | tee /tmp/xunit-$$.log
 rc=${PIPESTATUS[0]}
 summary=$(grep -E "Total: [0-9]+, Errors: [0-9]+, Failed: [0-9]+, Skipped: [0-9]+" /tmp/xunit-$$.log | tail -1)
 rm -f /tmp/xunit-$$.log

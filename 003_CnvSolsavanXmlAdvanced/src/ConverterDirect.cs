@@ -132,6 +132,7 @@ namespace CnvSolsavanXmlAdvanced
 			{
 				if (formName.EndsWith("FTX4")) return "FTX4";
 				if (formName.EndsWith("_PROT")) return "PROT";
+				if (formName.StartsWith("OED_")) return "OED";
 
 				return formName;
 		}

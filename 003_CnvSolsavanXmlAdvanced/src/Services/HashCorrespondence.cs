@@ -16,7 +16,7 @@ namespace CnvSolsavanXmlAdvanced.Services
                 using (Stream dictionaryStream = Assembly.GetExecutingAssembly().GetManifestResourceStream("CnvSolsavanXmlAdvanced.Resources.Dictionary.txt"))
                 {
                     string recordLine;
-                    using (StreamReader hashRecordsStream = new StreamReader(dictionaryStream, Encoding.Default))
+                    using (StreamReader hashRecordsStream = new StreamReader(dictionaryStream, Encoding.GetEncoding(1251)))
                         while ((recordLine = hashRecordsStream.ReadLine()) != null)
                             AddRecordToHashTable(recordLine);
                 }

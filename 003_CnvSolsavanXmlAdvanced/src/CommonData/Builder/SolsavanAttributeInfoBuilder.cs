@@ -21,7 +21,7 @@ namespace CnvSolsavanXmlAdvanced.CommonData.Builder
             return this;
         }
 
-        internal SolsavanAttributeInfoBuilder NumberSolsavanPos(int[] numberSolsavanPos)
+        internal SolsavanAttributeInfoBuilder NumberSolsavanPos(params int[] numberSolsavanPos)
         {
             _solsavanIAttributeInfo.NumberSolsavanPos = numberSolsavanPos;
 

@@ -15,12 +15,12 @@ namespace CnvSolsavanXmlAdvanced.Converters.Cnv114
         protected override void CreateSpecialSolsavanFormWriters()
         {
             formWriters.Add("F114_R1", new F114_R1_2_6SPR(ConverterReverse.Data?.Element(ConverterReverse.Ns + "Р1"), Writer, XsdService));
-            formWriters.Add("F114_R21", new F114_R1_2_6SPR(ConverterReverse.Data?.Element(ConverterReverse.Ns + "Р2").Element(ConverterReverse.Ns + "ПР2.1"), Writer, XsdService));
-            formWriters.Add("F114_R22", new F114_R1_2_6SPR(ConverterReverse.Data?.Element(ConverterReverse.Ns + "Р2").Element(ConverterReverse.Ns + "ПР2.2"), Writer, XsdService));
+            formWriters.Add("F114_R21", new F114_R1_2_6SPR(ConverterReverse.Data?.Element(ConverterReverse.Ns + "Р2")?.Element(ConverterReverse.Ns + "ПР2.1"), Writer, XsdService));
+            formWriters.Add("F114_R22", new F114_R1_2_6SPR(ConverterReverse.Data?.Element(ConverterReverse.Ns + "Р2")?.Element(ConverterReverse.Ns + "ПР2.2"), Writer, XsdService));
 
-            formWriters.Add("F114_R31", new F114_R3_4(ConverterReverse.Data?.Element(ConverterReverse.Ns + "Р3").Element(ConverterReverse.Ns + "ПР3.1"), Writer, XsdService));
-            formWriters.Add("F114_R32", new F114_R3_4(ConverterReverse.Data?.Element(ConverterReverse.Ns + "Р3").Element(ConverterReverse.Ns + "ПР3.2"), Writer, XsdService));
-            formWriters.Add("F114_R33", new F114_R3_4(ConverterReverse.Data?.Element(ConverterReverse.Ns + "Р3").Element(ConverterReverse.Ns + "ПР3.3"), Writer, XsdService));
+            formWriters.Add("F114_R31", new F114_R3_4(ConverterReverse.Data?.Element(ConverterReverse.Ns + "Р3")?.Element(ConverterReverse.Ns + "ПР3.1"), Writer, XsdService));
+            formWriters.Add("F114_R32", new F114_R3_4(ConverterReverse.Data?.Element(ConverterReverse.Ns + "Р3")?.Element(ConverterReverse.Ns + "ПР3.2"), Writer, XsdService));
+            formWriters.Add("F114_R33", new F114_R3_4(ConverterReverse.Data?.Element(ConverterReverse.Ns + "Р3")?.Element(ConverterReverse.Ns + "ПР3.3"), Writer, XsdService));
 
             formWriters.Add("F114_R4", new F114_R3_4(ConverterReverse.Data?.Element(ConverterReverse.Ns + "Р4"), Writer, XsdService));
 

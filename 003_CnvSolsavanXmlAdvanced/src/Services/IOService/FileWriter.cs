@@ -13,7 +13,7 @@ namespace CnvSolsavanXmlAdvanced.Services.IOService
         {
             try
             {
-                streamKlicoWriter = new StreamWriter(outputKlicoFileName, false, Encoding.GetEncoding(1251));
+                streamKlicoWriter = new StreamWriter(outputKlicoFileName, false, Encoding.GetEncoding(1251)) { NewLine = "\r\n" };
             }
             catch(Exception e)
             {
