@@ -25,7 +25,7 @@ namespace CnvSolsavanXmlAdvanced.Services
             //если такой имеется, то записываем его в выходной путь vocPathDirectory
             var vocFolderOrderedByDate = GetVocFolderOrderedByDate(vocName);
             if (!string.IsNullOrEmpty(vocFolderOrderedByDate))
-                vocPathDirectory = Path.GetFullPath(Path.Combine(_workingPathDirectory, "..\\", "SPR", vocFolderOrderedByDate));
+                vocPathDirectory = Path.GetFullPath(Path.Combine(_workingPathDirectory, "..", "SPR", vocFolderOrderedByDate));
 
             return !string.IsNullOrEmpty(vocPathDirectory);
         }
@@ -33,7 +33,7 @@ namespace CnvSolsavanXmlAdvanced.Services
         //возвращаем: путь к подходящей по даты папке, с соответсвующих справочником; либо пустую строку
         private string GetVocFolderOrderedByDate(string vocName)
         {
-            string directoryVoc = Path.GetFullPath(Path.Combine(_workingPathDirectory, "..\\", "SPR"));   // относительный путь к папке SPR
+            string directoryVoc = Path.GetFullPath(Path.Combine(_workingPathDirectory, "..", "SPR"));   // относительный путь к папке SPR
             //проверяем есть ли папка SPR
             if (Directory.Exists(directoryVoc))
             { // если есть, то начинаем поиск папки нужного справочника

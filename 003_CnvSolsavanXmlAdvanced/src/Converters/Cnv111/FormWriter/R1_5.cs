@@ -51,8 +51,8 @@ namespace CnvSolsavanXmlAdvanced.Converters.Cnv111.FormWriter
                 // Цикл по общим вопросам, если вопрос имеет id: 137 или 138
                 foreach (var question in this.UsedData.Elements().Where(x => Convert.ToInt32(x.GetAttrValue("NВопроса")) >= 137 && Convert.ToInt32(x.GetAttrValue("NВопроса")) <= 138))
                 {
-                    this.explaination = question.Element(this.ConverterReverse.Ns + "Пояснение")?.GetAttrValue("Пояснение") ?? string.Empty;
-                    this.comment = question.Element(this.ConverterReverse.Ns + "ДопКоммент")?.GetAttrValue("ПояснКОтвету") ?? string.Empty;
+                    this.explaination = question.Element(ConverterReverse.Ns + "Пояснение")?.GetAttrValue("Пояснение") ?? string.Empty;
+                    this.comment = question.Element(ConverterReverse.Ns + "ДопКоммент")?.GetAttrValue("ПояснКОтвету") ?? string.Empty;
                     this.qNumber = question.GetAttrValue("NВопроса");
                     this.firstDoc = question.Elements().Where(x => x.Name.LocalName == "Документ").FirstOrDefault();
 

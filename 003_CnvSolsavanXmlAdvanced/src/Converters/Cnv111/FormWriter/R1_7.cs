@@ -90,8 +90,8 @@ namespace CnvSolsavanXmlAdvanced.Converters.Cnv111.FormWriter
         {
             if (question != null)
             {
-                this.explaination = question.Element(this.ConverterReverse.Ns + "Пояснение")?.GetAttrValue("Пояснение") ?? string.Empty;
-                this.comment = question.Element(this.ConverterReverse.Ns + "ДопКоммент")?.GetAttrValue("ПояснКОтвету") ?? string.Empty;
+                this.explaination = question.Element(ConverterReverse.Ns + "Пояснение")?.GetAttrValue("Пояснение") ?? string.Empty;
+                this.comment = question.Element(ConverterReverse.Ns + "ДопКоммент")?.GetAttrValue("ПояснКОтвету") ?? string.Empty;
 
                 XElement voDepFirst = question.Elements().Where(x => x.Name.LocalName.StartsWith("во")).FirstOrDefault()?.Elements().FirstOrDefault();
                 XElement docFirst = question.Elements().Where(x => x.Name.LocalName == "Документ").FirstOrDefault();

@@ -38,7 +38,7 @@ namespace CnvSolsavanXmlAdvanced.Converters.Cnv111.FormWriter
                 {
                     formattedNumber = department.GetAttrValue("НомерПодр").Split('.').Pad(3, null);
                     var functionElement = department.Elements().Where(x => x.Name.LocalName == "Функция").FirstOrDefault();
-                    Writer.WriteLineData(new[]
+                    Writer.WriteLineData(new IEnumerable<string>[]
                     {
                         formattedNumber, department.GetAttrValues(new[] {"НаимПодр", "Фамилия", "Имя", "Отчество", "ДолжРуковод"}),
                         department.Elements().Where(x => x.Name.LocalName == "Куратор").FirstOrDefault()
@@ -68,7 +68,7 @@ namespace CnvSolsavanXmlAdvanced.Converters.Cnv111.FormWriter
 
             for (int i = 0; typeBlocks.Count > 0 && i < typeBlocks[0].Count; i++)
             {
-                Writer.WriteLineData(new[]
+                Writer.WriteLineData(new IEnumerable<string>[]
                 {
                     formattedNumber, new string[5], typeBlocks[0][i],
                     functionPreparator.Prepare(typeBlocks[1][i]),

@@ -226,7 +226,7 @@ namespace CnvSolsavanXmlAdvanced.Converters.Cnv111.FormWriter
 
         private string GetFileName(XElement document)
         {
-            return this.ConverterReverse.Data.Element(this.ConverterReverse.Ns + "ИдентДок").Elements()
+            return ConverterReverse.Data.Element(ConverterReverse.Ns + "ИдентДок").Elements()
                 .FirstOrDefault(y => y.GetAttrValue("NТехнДок") == document.GetAttrValue("ТехНомер")).GetAttrValue("ИмяФайлаДок").Trim();
         }
     }

@@ -20,11 +20,11 @@ namespace CnvSolsavanXmlAdvanced.Converters.Cnv111BG.FormWriter
                 var counter = 1;
                 foreach (var file in UsedData.Elements())
                 {
-                    Writer.WriteLineData(counter.ToString(),
+                    Writer.WriteLineData(new[] { counter.ToString(),
                                          file.GetAttrValue("ПорНомерФайла") + "-" + file.GetAttrValue("ИмяФайла"),
                                          file.GetAttrValue("ТипФайла"),
                                          file.GetAttrValue("КолБайт"),
-                                         "");
+                                         "" });
                     counter++;
                 }
             });

@@ -14,8 +14,8 @@ namespace CnvSolsavanXmlAdvanced.Converters.Cnv111BG.FormWriter
         internal override void WriteForm(string formName)
         {
             Writer.WriteForm(UsedData, formName, () => 
-            Writer.WriteLineData("PDF,TIF,JPEG,PNG",
-                                 "Док_ВПОДК_БГ")
+            Writer.WriteLineData(new[] { "PDF,TIF,JPEG,PNG",
+                                 "Док_ВПОДК_БГ" })
             );
         }
     }

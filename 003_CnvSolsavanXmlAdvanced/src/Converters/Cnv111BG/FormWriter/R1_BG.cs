@@ -24,7 +24,7 @@ namespace CnvSolsavanXmlAdvanced.Converters.Cnv111BG.FormWriter
                     var answer = !IsTheThirdRow(i) ? ConverterReverse.Data?.Elements(ConverterReverse.Ns + "Критерии")
                     .FirstOrDefault(x => x.GetAttrValue("НомКрит") == Criterion.critNumbers[i])
                     .GetAttrValue("Ответ") ?? "" : "";
-                    Writer.WriteLineData(Criterion.critNumbers[i], answer);
+                    Writer.WriteLineData(new[] { Criterion.critNumbers[i], answer });
                 }
             });
         }

@@ -34,7 +34,7 @@ namespace CnvSolsavanXmlAdvanced.Converters.Cnv111BG.FormWriter
 		{
 			dataFormatterXXX = new Part2.DateFormatterXXX();
 			riskProducer = new Part2.RiskProducer();
-            rowAndSubRowWriter = new RowAndSubRowSwitchDataWriter(6, usingData, writer, WriteRow, x => x.Length == 1, firstGroupingLevel: 2);
+            rowAndSubRowWriter = new RowAndSubRowSwitchDataWriter(6, usingData, writer, WriteRow, x => x.Length == 1, startRowNumber: 2);
 			rowAndSubRowWriter.NextStep += NextStep;
 		}
 

@@ -27,7 +27,7 @@ namespace CnvSolsavanXmlAdvanced.Converters.Cnv111BG.FormWriter
 			dataFormatterXXX = new Part2.DateFormatterXXX();
             riskProducer = new Part2.RiskProducer();
             participantProducer = new Part2.ParticipantProducer();
-            rowAndSubRowWriter = new RowAndSubRowSwitchDataWriter(6, usingData, writer, WriteRow, x => x.Length == 1, firstGroupingLevel: 2);
+            rowAndSubRowWriter = new RowAndSubRowSwitchDataWriter(6, usingData, writer, WriteRow, x => x.Length == 1, startRowNumber: 2);
             rowAndSubRowWriter.NextStep += NextStep;
 		}
 

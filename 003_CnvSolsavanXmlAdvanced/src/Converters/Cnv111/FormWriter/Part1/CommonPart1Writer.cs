@@ -25,11 +25,11 @@ namespace CnvSolsavanXmlAdvanced.Converters.Cnv111.FormWriter.Part1
         private readonly Writer writer;
         private readonly string[] vo19Numbers, vo23Numbers;
 
-        internal CommonPart1Writer(Tuple<int, int> range, AXsd xsdService, Writer writer, string[] vo19Numbers, string[] vo23Numbers)
+        internal CommonPart1Writer(Tuple<int, int> idRange, AXsd xsdService, Writer writer, string[] qVoNSFrom, string[] doNSFrom)
         {
-            this.vo19Numbers = vo19Numbers;
-            this.vo23Numbers = vo23Numbers;
-            this.range = range;
+            this.vo19Numbers = qVoNSFrom;
+            this.vo23Numbers = doNSFrom;
+            this.range = idRange;
             this.xsdService = xsdService;
             this.writer = writer;
             this.docAttrs = xsdService.GetAttrsEndsWithName("Документ").Where(x => x.Name != "ПорНом").ToList();            
