@@ -149,7 +149,7 @@ namespace CnvSolsavanXml
         /// <param name="xmlReader"></param>
         public void ULNores(XmlReader xmlReader)
         {
-            Fields[002] = "3"; //ВидУчастника - ЮЛ
+            Fields[002] = "2"; //ВидУчастника - ЮЛ
             Fields[003] = "2"; //нерезидент
             Fields[004] = xmlReader.GetAttribute("НаимЮЛ");
             Fields[028] = xmlReader.GetAttribute("КодСтатусаОтношений");
@@ -204,7 +204,7 @@ namespace CnvSolsavanXml
 
         public void BillMember(XmlReader xmlReader)
         {
-            if (xmlReader.IsStartElement("СчетУчастника"))
+            if (xmlReader.IsStartElement("СчетУчастника") || xmlReader.IsStartElement("СчетУчастникаНР"))
             {
                 Fields[037] = xmlReader.GetAttribute("РасчСчет");
                 Fields[040] = xmlReader.GetAttribute("БИК_КОСчета");

@@ -402,14 +402,14 @@ namespace CnvSolsavanXml
                 SolsavanForm frm_202 = new SolsavanForm("F202R");
                 foreach (XmlNode xmlrOkato in xmlrIOkato)
                 {
-                    string Okato = nvl(xmlrOkato, "");//ОКАТО
+                    string Okato = nvl(xmlrOkato, "ОКАТО5");//ОКАТО
                     SolsavanLine frm_line = new SolsavanLine(new string[] { Okato, "", "", "", "", "", "1", "1", "1", "" });
                     frm_202.addLine(frm_line);
                     if (xmlrOkato.ChildNodes.Count > 0)
                     {
                         foreach (XmlNode xmlrNomerKO in xmlrOkato.ChildNodes)
                         {
-                            string RegNom = nvl(xmlrNomerKO, "");//Регистрационный номер
+                            string RegNom = nvl(xmlrNomerKO, "РегНом");//Регистрационный номер
                             SolsavanLine tline = new SolsavanLine(new string[] { Okato, RegNom, "ПРИХОД", "", "РАСХОД", "", "2", "2", "1", "" });
                             frm_202.addLine(tline);
                             //по разделам 
@@ -423,35 +423,35 @@ namespace CnvSolsavanXml
                                 {
                                     //контролирование разделов
                                     //1. Данные тэгов равны
-                                    if (str_202[i, 0] == nvl(xmlrSimvol, ""))
+                                    if (str_202[i, 0] == nvl(xmlrSimvol, "символ"))
                                     {
-                                        tiskField1 = str_202[i, 0]; itemField1 = nvl(xmlrSimvol, "");
+                                        tiskField1 = str_202[i, 0]; itemField1 = nvl(xmlrSimvol, "Сумма");
                                         uroven = "3";
                                     }
-                                    else if (str_202[i, 0] == "Итого 02-32" && nvl(xmlrSimvol, "") == "ИтогоПриход")
+                                    else if (str_202[i, 0] == "Итого 02-32" && nvl(xmlrSimvol, "символ") == "ИтогоПриход")
                                     {
-                                        tiskField1 = str_202[i, 0]; itemField1 = nvl(xmlrSimvol, "");
+                                        tiskField1 = str_202[i, 0]; itemField1 = nvl(xmlrSimvol, "Сумма");
                                         uroven = "4";
                                     }
-                                    else if (str_202[i, 0] == "Баланс 02-39" && nvl(xmlrSimvol, "") == "БалансПриход")
+                                    else if (str_202[i, 0] == "Баланс 02-39" && nvl(xmlrSimvol, "символ") == "БалансПриход")
                                     {
-                                        tiskField1 = str_202[i, 0]; itemField1 = nvl(xmlrSimvol, "");
+                                        tiskField1 = str_202[i, 0]; itemField1 = nvl(xmlrSimvol, "Сумма");
                                         uroven = "5";
                                     }
                                     //2
-                                    if (str_202[i, 1] == nvl(xmlrSimvol, ""))
+                                    if (str_202[i, 1] == nvl(xmlrSimvol, "символ"))
                                     {
-                                        tiskField2 = str_202[i, 1]; itemField2 = nvl(xmlrSimvol, "");
+                                        tiskField2 = str_202[i, 1]; itemField2 = nvl(xmlrSimvol, "Сумма");
                                         uroven = "3";
                                     }
-                                    else if (str_202[i, 1] == "Итого 40-61" && nvl(xmlrSimvol, "") == "ИтогоРасход")
+                                    else if (str_202[i, 1] == "Итого 40-61" && nvl(xmlrSimvol, "символ") == "ИтогоРасход")
                                     {
-                                        tiskField2 = str_202[i, 1]; itemField2 = nvl(xmlrSimvol, "");
+                                        tiskField2 = str_202[i, 1]; itemField2 = nvl(xmlrSimvol, "Сумма");
                                         uroven = "4";
                                     }
-                                    else if (str_202[i, 1] == "Баланс 40-77" && nvl(xmlrSimvol, "") == "БалансРасход")
+                                    else if (str_202[i, 1] == "Баланс 40-77" && nvl(xmlrSimvol, "символ") == "БалансРасход")
                                     {
-                                        tiskField2 = str_202[i, 1]; itemField2 = nvl(xmlrSimvol, "");
+                                        tiskField2 = str_202[i, 1]; itemField2 = nvl(xmlrSimvol, "Сумма");
                                         uroven = "5";
                                     }
                                 }

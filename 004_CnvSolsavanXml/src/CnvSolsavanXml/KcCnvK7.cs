@@ -188,12 +188,12 @@ namespace CnvSolsavanXml
                 foreach (XmlNode n in r)
                 {
                     lni++;
-                    ws = nvl(n, "").Replace("A", "").Split('/');
+                    ws = nvl(n, "Код").Replace("A", "").Split('/');
                     if (ws[0].Trim() == "")
                     {
                         ws[0] = "*";
                     }
-                    SolsavanLine kl = new SolsavanLine(lni.ToString(), nvl(n, ""), ws[0], ws[1]);
+                    SolsavanLine kl = new SolsavanLine(lni.ToString(), nvl(n, "Сумма"), ws[0], ws[1]);
                     kf.addLine(kl);
                 }
                 rep.AddForm(kf);
@@ -210,8 +210,8 @@ namespace CnvSolsavanXml
                 foreach (XmlNode n in r)
                 {
                     lni++;
-                    ws = nvl(n, "").Replace("S", "").Split('/');
-                    SolsavanLine kl = new SolsavanLine(lni.ToString(), nvl(n, ""), ws[0], ws[1]);
+                    ws = nvl(n, "Код").Replace("S", "").Split('/');
+                    SolsavanLine kl = new SolsavanLine(lni.ToString(), nvl(n, "Сумма"), ws[0], ws[1]);
                     kf.addLine(kl);
                 }
                 rep.AddForm(kf);
@@ -227,7 +227,7 @@ namespace CnvSolsavanXml
                 foreach (XmlNode n in r)
                 {
                     lni++;
-                    SolsavanLine kl = new SolsavanLine(lni.ToString(), nvl(n, ""), nvl(n, ""), "-");
+                    SolsavanLine kl = new SolsavanLine(lni.ToString(), nvl(n, "Сумма"), nvl(n, "Код"), "-");
                     kf.addLine(kl);
                 }
                 rep.AddForm(kf);
@@ -244,8 +244,8 @@ namespace CnvSolsavanXml
                 {
                     lni++;
 
-                    string p1 = nvl(n, "").Replace("/", "_").Replace(".", "_");
-                    SolsavanLine kl = new SolsavanLine(new string[] { lni.ToString(), nvl(n, ""), nvl(n, ""), "-", p1 });
+                    string p1 = nvl(n, "Код").Replace("/", "_").Replace(".", "_");
+                    SolsavanLine kl = new SolsavanLine(new string[] { lni.ToString(), nvl(n, "СуммаРуб"), nvl(n, "СуммаВал"), "-", p1 });
                     kf.addLine(kl);
                 }
                 rep.AddForm(kf);

@@ -131,6 +131,11 @@ namespace CnvSolsavanXml
                     eo1.SetAttribute(UP1[10], getFieldComma(SolsavanStrings[i], 12));
                 }
 
+                if (getFieldComma(SolsavanStrings[i], 14) != "")
+                {
+                    eo1.SetAttribute(UP1[12], getFieldComma(SolsavanStrings[i], 14));
+                }
+
                 if (getFieldComma(SolsavanStrings[i], 15) != "")
                 {
                     eo1.SetAttribute(UP1[13], getFieldComma(SolsavanStrings[i], 15));
@@ -161,26 +166,26 @@ namespace CnvSolsavanXml
 
                 XmlNode x = xd.ChildNodes[i];
                 l = new SolsavanLine();
-                l.Add(nvl(x, ""));
-                l.Add(nvl(x, ""));
-                l.Add(nvl(x, ""));
-                l.Add(nvl(x, ""));
-                l.Add(nvl(x, ""));
-                l.Add(nvl(x, ""));
+                l.Add(nvl(x, "НомерСделки"));
+                l.Add(nvl(x, "НаименованиеНИ"));
+                l.Add(nvl(x, "ВидСделки"));
+                l.Add(nvl(x, "СделкаИное"));
+                l.Add(nvl(x, "УслИдентКод"));
+                l.Add(nvl(x, "НаименованиеКА"));
                 string[] sOko = { "УслИдентКод", "ОГРН", "РНКО", "НР", "СВИФТ", "ИНН" };
                 int iOko = KcConverter.str2int(nvl(x, sOko[0]));
                 string s = nvl(x, sOko[iOko] + "_КА");
                 l.Add(iOko == 4 ? s.Substring(0, 8) : s);
                 l.Add(iOko == 4 ? s.Substring(8, 3) : string.Empty);
-                l.Add(nvl(x, ""));
-                l.Add(nvl(x, ""));
-                l.Add(nvl(x, ""));
-                l.Add(KcConverter.CnvDisDateToStrDate(nvl(x, "")));
-                l.Add(nvl(x, ""));
-                l.Add(nvl(x, ""));
-                l.Add(nvl(x, ""));
-                l.Add(nvl(x, ""));
-                l.Add(nvl(x, ""));
+                l.Add(nvl(x, "СтоимостьБал"));
+                l.Add(nvl(x, "СтоимостьОцен"));
+                l.Add(nvl(x, "ЦенаСделки"));
+                l.Add(KcConverter.CnvDisDateToStrDate(nvl(x, "СрокИспол")));
+                l.Add(nvl(x, "Ставка"));
+                l.Add(nvl(x, "ПериодичВыплат"));
+                l.Add(nvl(x, "ВыплатыИное"));
+                l.Add(nvl(x, "ВидЗалога"));
+                l.Add(nvl(x, "БалСтоим"));
                 fm.addLine(l);
 
             }

@@ -346,6 +346,7 @@ namespace CnvSolsavanXml
         public override void makePrivate_REKW()
         {
             bnk_state = "D";
+            if (nvl(xml.DocumentElement["Данные135"], "ПризнакЭмис") == "3") bnk_type = "E";
             if (isQuarter(PrgPubl.CurrentRepDate))
             {
                 have_r7 = true;

@@ -234,7 +234,7 @@ namespace CnvSolsavanXml {
 		
 		private void make_Razdel(string f_name, string r_name, string[] str_flds_, string[,] materials_dat_) {
 				SolsavanForm ff610 = new SolsavanForm(f_name);
-				XmlNode xNodes = xml.GetElementsByTagName(r_name)[0];
+				XmlNode xNodes = xml.GetElementsByTagName(r_name)[0] ?? xml.CreateElement(r_name);
 				for (int i=0; i < str_flds_.Length; i++) {
 					SolsavanLine lf610 = new SolsavanLine(str_flds_[i]);
 					for (int j=0; j < materials_dat_.GetLength(0); j++) {
@@ -242,17 +242,17 @@ namespace CnvSolsavanXml {
 						materials_dat_[j, 2] = "";
 					}
 					foreach (XmlNode x in xNodes.ChildNodes) {
-						if (str_flds_[i] == nvl(x,"")) {
+						if (str_flds_[i] == nvl(x,"НомерСтроки")) {
 							for (int j=0; j < materials_dat_.GetLength(0); j++) {
 								if (r_name == "Раздел5") {
-									if (nvl(x,"") == materials_dat_[j, 0]) {
-										materials_dat_[j, 2] = nvl(x,"");
+									if (nvl(x,"ПризМетР5") == materials_dat_[j, 0]) {
+										materials_dat_[j, 2] = nvl(x,"Стоим");
 									}
 								}
 								else {
-									if (nvl(x,"") == materials_dat_[j, 0]) {
-										materials_dat_[j, 1] = nvl(x,"");
-										materials_dat_[j, 2] = nvl(x,"");
+									if (nvl(x,"ПризМет") == materials_dat_[j, 0]) {
+										materials_dat_[j, 1] = nvl(x,"Масса");
+										materials_dat_[j, 2] = nvl(x,"Стоим");
 									}
 								}
 							}
@@ -276,12 +276,12 @@ namespace CnvSolsavanXml {
 			
 		private void make_rSprav(string f_name, string r_name) {
 			SolsavanForm ff610 = new SolsavanForm(f_name);
-			XmlNode xNodes = xml.GetElementsByTagName(r_name)[0];
+			XmlNode xNodes = xml.GetElementsByTagName(r_name)[0] ?? xml.CreateElement(r_name);
 			foreach (XmlNode x in xNodes.ChildNodes) {
 					SolsavanLine lfx = new SolsavanLine();
-					lfx.Add(nvl(x, ""));
-					lfx.Add(nvl(x, ""));
-					lfx.Add(nvl(x, ""));
+					lfx.Add(nvl(x, "БалСчет"));
+					lfx.Add(nvl(x, "ОбДеб"));
+					lfx.Add(nvl(x, "ОбКр"));
 					ff610.addLine(lfx);
 				}
 			rep.AddForm(ff610);
@@ -293,10 +293,10 @@ namespace CnvSolsavanXml {
 				if (x != null) {
 					foreach (XmlNode p in x.ChildNodes) {
 						int linelen = 250; // максимально допустимая длина строки
-						string s1 = nvl(p,"");
+						string s1 = nvl(p,"ПояснитСообщ");
 						if (s1.Length <= linelen) {
 							SolsavanLine l = new SolsavanLine();
-							l.Add(nvl(p, ""));
+							l.Add(nvl(p, "КодОшПред"));
 							l.Add(s1);
 							l.Add("100");
 							l.Add("1");
@@ -305,7 +305,7 @@ namespace CnvSolsavanXml {
 							f.addLine(l);
 						}
 						else {
-							string pf = nvl(p, "");
+							string pf = nvl(p, "КодОшПред");
 							string rek = "100";
 							string frm = "1";
 							string pr = "1";

@@ -125,7 +125,7 @@ namespace CnvSolsavanXml
                 if (getFieldComma(SolsavanStrings[i], 19) != "")
                     el1.SetAttribute(s[17], getFieldComma(SolsavanStrings[i], 19));
                 if (getFieldComma(SolsavanStrings[i], 20) != "")
-                    el1.SetAttribute(s[18], getFieldComma(SolsavanStrings[i], 20));
+                    el1.SetAttribute(s[18], dd_mm_yyyy_to_yyyy_mm_dd(getFieldComma(SolsavanStrings[i], 20)));
                 if (getFieldComma(SolsavanStrings[i], 21) != "")
                     el1.SetAttribute(s[19], getFieldComma(SolsavanStrings[i], 21));
             }
@@ -154,50 +154,50 @@ namespace CnvSolsavanXml
             {
                 XmlNode ip = el.ChildNodes[i];
                 l = new SolsavanLine();
-                s = nvl(ip, "");
-                l.Add(nvl(ip, ""));
-                l.Add(nvl(ip, ""));
-                l.Add(nvl(ip, ""));
-                l.Add(nvl(ip, ""));
-                l.Add(nvl(ip, ""));
-                l.Add(nvl(ip, ""));
+                s = nvl(ip, "УслИдентКод");
+                l.Add(nvl(ip, "НомерСделки"));
+                l.Add(nvl(ip, "НаименованиеНИ"));
+                l.Add(nvl(ip, "ВидСделки"));
+                l.Add(nvl(ip, "СделкаИное"));
+                l.Add(nvl(ip, "УслИдентКод"));
+                l.Add(nvl(ip, "НаименованиеКА"));
                 switch (s)
                 {
                     case "1":
-                        l.Add(nvl(ip, ""));
+                        l.Add(nvl(ip, "ОГРН_КА"));
                         l.Add("");
                         break;
                     case "2":
-                        l.Add(nvl(ip, ""));
+                        l.Add(nvl(ip, "РНКО_КА"));
                         l.Add("");
                         break;
                     case "3":
-                        l.Add(nvl(ip, ""));
+                        l.Add(nvl(ip, "НР_КА"));
                         l.Add("");
                         break;
                     case "4":
-                        l.Add(nvl(ip, "").Substring(1, 8));
-                        l.Add(nvl(ip, "").Substring(9, 3));
+                        l.Add(nvl(ip, "СВИФТ_КА").Substring(0, 8));
+                        l.Add(nvl(ip, "СВИФТ_КА").Substring(8, 3));
                         break;
                     case "5":
-                        l.Add(nvl(ip, ""));
+                        l.Add(nvl(ip, "ИНН_КА"));
                         l.Add("");
                         break;
                 }
-                l.Add(nvl(ip, ""));
-                l.Add(nvl(ip, ""));
-                l.Add(nvl(ip, ""));
-                l.Add(KcConverter.CnvDisDateToStrDate(nvl(ip, "")));
-                l.Add(nvl(ip, ""));
+                l.Add(nvl(ip, "СтоимостьБал"));
+                l.Add(nvl(ip, "СтоимостьОцен"));
+                l.Add(nvl(ip, "ЦенаСделки"));
+                l.Add(KcConverter.CnvDisDateToStrDate(nvl(ip, "СрокИспол")));
+                l.Add(nvl(ip, "Ставка"));
                 l.Add(ip.Attributes["ПериодичВыплат"].Value);
-                l.Add(nvl(ip, ""));
-                l.Add(nvl(ip, ""));
-                l.Add(nvl(ip, ""));
-                l.Add(KcConverter.CnvDisDateToStrDate(nvl(ip, "")));
-                l.Add(nvl(ip, ""));
-                l.Add(nvl(ip, ""));
-                l.Add(KcConverter.CnvDisDateToStrDate(nvl(ip, "")));
-                l.Add(nvl(ip, ""));
+                l.Add(nvl(ip, "ВыплатыИное"));
+                l.Add(nvl(ip, "ВидЗалога"));
+                l.Add(nvl(ip, "БалСтоим"));
+                l.Add(KcConverter.CnvDisDateToStrDate(nvl(ip, "ОтчДатаПлан")));
+                l.Add(nvl(ip, "НомСделкиПлан"));
+                l.Add(nvl(ip, "ПризПролонг"));
+                l.Add(KcConverter.CnvDisDateToStrDate(nvl(ip, "ОтчДатаПролонг")));
+                l.Add(nvl(ip, "НомСделкиПролонг"));
                 fm.addLine(l);
             }
             rep.AddForm(fm);

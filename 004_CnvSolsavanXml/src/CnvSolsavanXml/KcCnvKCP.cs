@@ -223,7 +223,7 @@ namespace CnvSolsavanXml {
                     if (data != null && nvl(data, "Раздел") == razd) {
                         for (int i = 0; i < r_text.GetLength(0); i++) {
                             foreach (XmlNode xmlitogi in data.ChildNodes) {
-                                if (r_text[i, 0] == nvl(xmlitogi, "")) {
+                                if (r_text[i, 0] == nvl(xmlitogi, "Номер_Строки")) {
                                     numAct++;
                                     //записати строку Итог
                                     SolsavanLine l = new SolsavanLine();
@@ -252,7 +252,7 @@ namespace CnvSolsavanXml {
                                                 string s = nvl(act, act_flds[j]);
 
                                                 if (act_flds[j] == "Номер_Строки") {
-                                                    s += "." + nvl(act, "");
+                                                    s += "." + nvl(act, "Номер_Актива");
                                                 }
 
                                                 line.Add(s);
@@ -304,30 +304,30 @@ namespace CnvSolsavanXml {
                 SolsavanLine line = new SolsavanLine();
 
                 if (j == 0) {
-                    line.Add(nvl(data, ""));
+                    line.Add(nvl(data, "ПризнакПредст"));
                 } else {
                     line.Add("");
                 }
 
                 if (licc > j) {
                     XmlNode xlic = lic.ChildNodes[j];
-                    line.Add(nvl(xlic, ""));
+                    line.Add(nvl(xlic, "НомЛиц"));
                 } else {
                     line.Add("");
                 }
 
                 if (osc > j && osc > 0) {
                     XmlNode oslic = os.ChildNodes[j];
-                    line.Add(CnvDisDateToStrDate(nvl(oslic, "")));
-                    line.Add(nvl(oslic, ""));
+                    line.Add(CnvDisDateToStrDate(nvl(oslic, "ДатаВступления")));
+                    line.Add(nvl(oslic, "Наименование"));
                 } else {
                     line.Add("");
                     line.Add("");
                 }
 
                 if (j == 0) {
-                    line.Add(nvl(kontr, ""));
-                    line.Add(nvl(kontr, ""));
+                    line.Add(nvl(kontr, "ФИО"));
+                    line.Add(nvl(kontr, "Должность"));
                     line.Add("Г");
                     line.Add("1");
                     line.Add("1");

@@ -36,7 +36,7 @@ namespace CnvSolsavanXml
 
       xml = new XmlDocument();
 
-      createRoot("Ф0409713", "urn:cbr-ru:rep0409713:v0.1.4.5");
+      createRoot("Ф0409713", vermeta == "urn:cbr-ru:rep0409713:v2.0.4.5" ? vermeta : "urn:cbr-ru:rep0409713:v0.1.4.5");
 
 
 
@@ -552,7 +552,7 @@ namespace CnvSolsavanXml
     public override string GetSolsavanCode(string sXml)
     {
 
-      string fd = "KCP";
+      string fd = "KCT";
 
       return fd;
 
@@ -598,7 +598,7 @@ namespace CnvSolsavanXml
 
                   XmlNode datNeD = xml.GetElementsByTagName("НетДанных")[0];
 
-                  if (datNeD != null) sNoData = nvl(datNeD, "");
+                  if (datNeD != null) sNoData = nvl(datNeD, "КодНепредставления");
 
                   SolsavanLine lines02 = new SolsavanLine(""); if (!string.IsNullOrEmpty(sNoData)) lines02.Add(sNoData);
 
@@ -642,11 +642,11 @@ namespace CnvSolsavanXml
 
                   string[] sTMP = new string[] { string.Empty, string.Empty };
 
-                  sTMP[0] = nvl(dat, "");
+                  sTMP[0] = nvl(dat, "КодНепредставления");
 
                   XmlNode datNeD = xml.GetElementsByTagName("НетДанных")[0];
 
-                  if (datNeD != null) sTMP[1] = nvl(datNeD, "");
+                  if (datNeD != null) sTMP[1] = nvl(datNeD, "КодНепредставления");
 
                   SolsavanLine lines02 = new SolsavanLine(sTMP[0]); if (!string.IsNullOrEmpty(sTMP[1])) lines02.Add(sTMP[1]);
 

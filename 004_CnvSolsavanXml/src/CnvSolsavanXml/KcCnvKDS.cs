@@ -231,7 +231,7 @@ namespace CnvSolsavanXml
         {
             string sx = "";
             int i = seekFormLine("FTX");
-            while (i < SolsavanStrings.Length)
+            while (i < SolsavanStrings.Length && !isEndForm(SolsavanStrings[i]))
             {
                 string sLine = SolsavanStrings[i];
                 sx += " " + getFieldComma(sLine, 0);

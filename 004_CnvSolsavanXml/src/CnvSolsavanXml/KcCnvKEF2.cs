@@ -858,7 +858,7 @@ namespace CnvSolsavanXml
                                 break;
                             case "4":
                                 l.Add(nomul);
-                                l.Add(nvl(org, ""));
+                                l.Add(nvl(org, "ПризнакКодаНерезидента"));
                                 break;
                             default:
                                 l.Add(nomul);
@@ -985,10 +985,10 @@ namespace CnvSolsavanXml
                     {
                         if (org.Attributes["НомерОрг"].Value == num)
                         {
-                            pname   = nvl(org, "");
-                            ptype   = nvl(org, "");
-                            pnum    = nvl(org, "");
-                            pnonres = nvl(org, "");
+                            pname   = nvl(org, "ПолноеНаим");
+                            ptype   = nvl(org, "ТипЮЛ");
+                            pnum    = nvl(org, "НомерЮЛ");
+                            pnonres = nvl(org, "ПризнакКодаНерезидента");
                             break;
                         }
                     }
@@ -1098,7 +1098,7 @@ namespace CnvSolsavanXml
                                 {
                                     l.Add("");
                                 }
-                                member = nvl(ubg, "");
+                                member = nvl(ubg, "НомерОрг");
                                 l.Add(member);
                                 if (uch != null)
                                 {
@@ -1106,10 +1106,10 @@ namespace CnvSolsavanXml
                                     {
                                         if (org.Attributes["НомерОрг"].Value == member)
                                         {
-                                            pname   = nvl(org, "");
-                                            ptype   = nvl(org, "");
-                                            pnum    = nvl(org, "");
-                                            pnonres = nvl(org, "");
+                                            pname   = nvl(org, "ПолноеНаим");
+                                            ptype   = nvl(org, "ТипЮЛ");
+                                            pnum    = nvl(org, "НомерЮЛ");
+                                            pnonres = nvl(org, "ПризнакКодаНерезидента");
                                             break;
                                         }
                                     }
@@ -1152,20 +1152,20 @@ namespace CnvSolsavanXml
             string pr_sostav = "1";
             string kolorg    = "1";
             string prich     = "2";
-            string oforgdate = KcConverter.CnvDisDateToStrDate(nvl(dat, ""));
+            string oforgdate = KcConverter.CnvDisDateToStrDate(nvl(dat, "ОтчетнаяДата"));
             if (info != null)
             {
                 XmlNode facts = info["Факты"];
                 if (facts != null)
                 {
-                    pr_sostav = nvl(facts, "");
-                    kolorg    = nvl(facts, "");
-                    prich     = nvl(facts, "");
+                    pr_sostav = nvl(facts, "ПризнакСост");
+                    kolorg    = nvl(facts, "КолОрг");
+                    prich     = nvl(facts, "Причина");
                 }
             }
             if (sost != null)
             {
-                oforgdate = KcConverter.CnvDisDateToStrDate(nvl(sost, ""));
+                oforgdate = KcConverter.CnvDisDateToStrDate(nvl(sost, "ДатаПодписания"));
             }
             l = new SolsavanLine();
             l.Add(pr_sostav);
@@ -1177,7 +1177,7 @@ namespace CnvSolsavanXml
             l = new SolsavanLine();
             l.Add("");
             l.Add("");
-            l.Add(KcConverter.CnvDisDateToStrDate(nvl(dat, "")));
+            l.Add(KcConverter.CnvDisDateToStrDate(nvl(dat, "ОтчетнаяДата")));
             fm.addLine(l);
             l = new SolsavanLine();
             l.Add(kolorg);
@@ -1205,14 +1205,14 @@ namespace CnvSolsavanXml
             {
                 foreach (XmlNode vl in bezPifList)
                 {
-                    string text = nvl(vl, "");
+                    string text = nvl(vl, "РашифИнПриз");
                     if (text != "")
                     {
                         parts = tokstr(text);
                         SolsavanLine su = new SolsavanLine();
                         su.Add("SU");
-                        su.Add(nvl(vl, ""));
-                        su.Add(nvl(vl, ""));
+                        su.Add(nvl(vl, "НомерОрг"));
+                        su.Add(nvl(vl, "НомУчаст"));
                         su.Add(parts[0]);
                         su.Add("1");
                         su.Add("1");
@@ -1240,7 +1240,7 @@ namespace CnvSolsavanXml
             {
                 foreach (XmlNode vl in sPifList)
                 {
-                    if (nvl(vl, "") != "")
+                    if (nvl(vl, "РашифИнПриз") != "")
                     {
                         parts = tokstr(vl.Attributes["РашифИнПриз"].Value);
                         l = new SolsavanLine();
@@ -1303,13 +1303,13 @@ namespace CnvSolsavanXml
                         {
                             asx = org.Attributes["НомУчастЭмит"].Value;
                             l.Add(prorg);
-                            l.Add(nvl(org, ""));
+                            l.Add(nvl(org, "НомУчастЭмит"));
                             //спр.2.1 код участника
                             foreach (XmlNode ul in uch)
                             {
                                 if (ul.Attributes["НомерОрг"].Value == asx)
                                 {
-                                    pul = nvl(ul, "");
+                                    pul = nvl(ul, "ПолноеНаим");
                                     break;
                                 }
                             }
@@ -1458,13 +1458,13 @@ namespace CnvSolsavanXml
                         {
                             asx = org.Attributes["НомУчастЭмит"].Value;
                             l.Add(prorg);
-                            l.Add(nvl(org, ""));
+                            l.Add(nvl(org, "НомУчастЭмит"));
                             //спр.2.1 код участника
                             foreach (XmlNode ul in uch)
                             {
                                 if (ul.Attributes["НомерОрг"].Value == asx)
                                 {
-                                    pul = nvl(ul, "");
+                                    pul = nvl(ul, "ПолноеНаим");
                                     break;
                                 }
                             }

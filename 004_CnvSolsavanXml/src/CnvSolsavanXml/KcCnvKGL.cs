@@ -59,7 +59,7 @@ namespace CnvSolsavanXml
                     try
                     {
                         FBICSWToSolsavanXslt.Transform(xrin, null, swresult);
-                        strout = win2dos(win2dos(swresult.ToString()));
+                        strout = win2dos(swresult.ToString());
                     }
                     catch (XsltException)
                     {

@@ -355,7 +355,7 @@ namespace CnvSolsavanXml
 			XmlNode datN = xml.GetElementsByTagName("Ф0409170")[0];
 			if (datN != null)
 			{
-				reptype = nvl(datN, "");
+				reptype = nvl(datN, "ВидОтчета");
 				period = "нерегулярная";
 			}
 

@@ -29,7 +29,7 @@ namespace CnvSolsavanXml
                 root.SetAttribute("ОКУД", "0409127");
 
                 int i = seekFormLine("SOD_XN");
-                i = seekFormLine("SOD_XN");
+                i = seekFormLine("SOD_" + PrgPubl.CurrentSolsavanCode.Substring(1, 2));
                 for (; i < SolsavanStrings.Length; i++)
                 {
                     try
@@ -260,7 +260,7 @@ namespace CnvSolsavanXml
                     else sPrimPart = "";
 
                     ln = new SolsavanLine();
-                    ln.Add(nvl(nodSod,""));
+                    ln.Add(nvl(nodSod,"КодВалюты"));
                     ln.Add(sPrim);
                     ln.Add("*");
                     ln.Add("1");

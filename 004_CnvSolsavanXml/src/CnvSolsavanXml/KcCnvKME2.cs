@@ -350,7 +350,7 @@ namespace CnvSolsavanXml
                 for (int k = 1; k < audOrg.ChildNodes.Count; k++)
                 {
                     XmlNode agrKdx = audOrg.ChildNodes[k];
-                    string Comment = nvl(agrKdx,"");
+                    string Comment = nvl(agrKdx,"ВидОтчетности");
                     XmlNode contract = agrKdx.ChildNodes[0];
                     //
                     ss = new string[] { 
@@ -360,7 +360,7 @@ namespace CnvSolsavanXml
                     for (int i = 0; i < ss.Length; i++) cch[i] = (i == 1)? CnvDisDateToStrDate(nvl(contract, ss[i])):nvl(contract, ss[i]);
 
                     XmlNode checks = contract.ChildNodes[0];
-                    string PeriodOtch = nvl(checks, "");
+                    string PeriodOtch = nvl(checks, "ПериодОтчетности");
                     XmlNode provServ = checks.ChildNodes[0];
 
                     ss = new string[] { 
@@ -381,7 +381,7 @@ namespace CnvSolsavanXml
                     SolsavanLine kl = new SolsavanLine(s2[0], s2[1], s2[2], s2[3]);
                     line_ap_add_3(kl, s2[4], s2[5], sro[0]);
                     line_ap_add_3(kl, sro[1], sro[2], sro[3]);
-                    line_ap_add_3(kl, sro[4], Comment, ((cch[0] == "1")? "1 - Данные только по договору" : (cch[0] == "2")? "2 - Данные по дополнительному соглашению к договору" : "А - Данные по договору и аудиторской организации"));
+                    line_ap_add_3(kl, sro[4], Comment, ((k > 1 && cch[0] == "1")? "1 - Данные только по договору" : (k > 1 && cch[0] == "2")? "2 - Данные по дополнительному соглашению к договору" : "А - Данные по договору и аудиторской организации"));
                     line_ap_add_3(kl, PeriodOtch, cch[1], psv[0]);
                     line_ap_add_3(kl, psv[1], "", n == 1 ? "1" : (cch[0] == "1" ? "3" : (cch[0] == "2" ? "4" : "3") ));
                     kl.Add("1");
@@ -401,7 +401,7 @@ namespace CnvSolsavanXml
         private void add_F024P(SolsavanForm dat024, XmlNode dat)
         {
             XmlNode data = dat.ChildNodes[0];
-            SolsavanLine kl = new SolsavanLine(nvl(data, ""));
+            SolsavanLine kl = new SolsavanLine(nvl(data, "ПричинаПредст"));
             dat024.addLine(kl);
             
         }

@@ -215,8 +215,8 @@ namespace CnvSolsavanXml
 
                 if (fl != null)
                 {
-                    SolsavanLine kl = new SolsavanLine(nvl(fl, ""));
-                    SolsavanLine kl2 = new SolsavanLine(nvl(fl, ""));
+                    SolsavanLine kl = new SolsavanLine(nvl(fl, "КолФилВкл"));
+                    SolsavanLine kl2 = new SolsavanLine(nvl(fl, "КолФил"));
                     kf.addLine(kl);
                     kf.addLine(kl2);
                 }

@@ -3,7 +3,7 @@ using System.Xml;
 
 namespace CnvSolsavanXml
 {
-    internal class KcCnvKOH2 : KcConverter
+    internal partial class KcCnvKOH2 : KcConverter
     {
         private int num_org_len;
         private String[] num_org;
@@ -17,7 +17,7 @@ namespace CnvSolsavanXml
                 for (int i = 0; i < x802_Spr1.ChildNodes.Count; i++)
                 {
                     XmlNode xCat = x802_Spr1.ChildNodes[i];
-                    SolsavanLine klCat = new SolsavanLine(nvl(xCat, ""), (!string.IsNullOrEmpty(nvl(xCat, "")) ? nvl(xCat, "") : "-"), (!string.IsNullOrEmpty(nvl(xCat, "")) ? nvl(xCat, "") : "-"));
+                    SolsavanLine klCat = new SolsavanLine(nvl(xCat, "НомерСтроки"), (!string.IsNullOrEmpty(nvl(xCat, "КонсКорр")) ? nvl(xCat, "КонсКорр") : "-"), (!string.IsNullOrEmpty(nvl(xCat, "Итого")) ? nvl(xCat, "Итого") : "-"));
                     dat800I.addLine(klCat);
                 }
             }
@@ -32,7 +32,7 @@ namespace CnvSolsavanXml
                 for (int i = 0; i < x802_Spr12.ChildNodes.Count; i++)
                 {
                     XmlNode xCat = x802_Spr12.ChildNodes[i];
-                    SolsavanLine klCat = new SolsavanLine(nvl(xCat, ""), nvl(xCat, ""));
+                    SolsavanLine klCat = new SolsavanLine(nvl(xCat, "НомерСтроки"), nvl(xCat, "Итого"));
                     dat800I.addLine(klCat);
                 }
             }
@@ -88,7 +88,7 @@ namespace CnvSolsavanXml
                     // Костыль
                     SolsavanLine lin_802 = new SolsavanLine(arr_val[0]);
                     XmlNode xOtr = node802.ChildNodes[0];
-                    lin_802.Add(nvl(xOtr, ""));
+                    lin_802.Add(nvl(xOtr, "Значение802"));
                     // Костыль
                     line_ap_add_empty(lin_802, 6);
                     // Start r2_302_1 r2_302_2 r2_302_3
@@ -155,7 +155,7 @@ namespace CnvSolsavanXml
 
                     SolsavanLine lin_802 = new SolsavanLine(arr_val[0]);
                     XmlNode xOtr = node802.ChildNodes[0];
-                    lin_802.Add(nvl(xOtr, ""));
+                    lin_802.Add(nvl(xOtr, "Значение802"));
                     // Костыль
                     line_ap_add_empty(lin_802, 6);
                     // Start r2_302_1 r2_302_2 r2_302_3
@@ -198,7 +198,7 @@ namespace CnvSolsavanXml
 
                         XmlNode xCat = xCur.ChildNodes[i];
 
-                        if (nvl(xCat, "") == str_fld)
+                        if (nvl(xCat, "НомерСтроки") == str_fld)
                         {
                             bFound = true;
                             for (int j = 0; j < arr_row_num.Length; j++)
@@ -216,11 +216,11 @@ namespace CnvSolsavanXml
                                 XmlNode xDetail = xCat.ChildNodes[0];
                                 if (xDetail.Attributes["НомерОрганизации"].Value != "0")
                                 {
-                                    lin_803kk.Add(nvl(xDetail, ""));
+                                    lin_803kk.Add(nvl(xDetail, "Значение803"));
                                 }
                                 else
                                 {
-                                    lin_803kk.Add(nvl(xDetail, ""));
+                                    lin_803kk.Add(nvl(xDetail, "Значение803"));
                                 }
                                 // Костыль
                                 line_ap_add_empty(lin_803kk, 6);
@@ -235,7 +235,7 @@ namespace CnvSolsavanXml
                     }
                     if (str_fld == "24.1")
                     {
-                        if (this.vermeta != "urn:welrorel-ru:rep800I:v1.2.4.5") {
+                        if (this.vermeta != "urn:cbr-ru:rep800I:v1.2.4.5") {
                             bFound = true;
                         }
                     }
@@ -332,28 +332,28 @@ namespace CnvSolsavanXml
                         for (int i1 = 0; i1 < xCat.ChildNodes.Count; i1++)
                         {
                             XmlNode xDetail = xCat.ChildNodes[i1];
-                            if (nvl(xDetail, "") != "0" && nvl(xDetail, "") != "999")
+                            if (nvl(xDetail, "НомерОрганизации") != "0" && nvl(xDetail, "НомерОрганизации") != "999")
                             {
                                 if (pif == 0)
                                 {
-                                    if (string.IsNullOrEmpty(nvl(xDetail, "")))
+                                    if (string.IsNullOrEmpty(nvl(xDetail, "ПризнакПИФ")))
                                     {
                                         // опрелим для всех типов орг.кроме ПИФ
-                                        if (is_new_num_org(nvl(xDetail, "")))
+                                        if (is_new_num_org(nvl(xDetail, "НомерОрганизации")))
                                         {
-                                            num_org[j] = nvl(xDetail, "");
+                                            num_org[j] = nvl(xDetail, "НомерОрганизации");
                                             j++;
                                         }
                                     }
                                 }
                                 else if (pif == 1)
                                 {
-                                    if (nvl(xDetail, "") == "1")
+                                    if (nvl(xDetail, "ПризнакПИФ") == "1")
                                     {
                                         // определим для ПИФ
-                                        if (is_new_num_org(nvl(xDetail, "")))
+                                        if (is_new_num_org(nvl(xDetail, "НомерОрганизации")))
                                         {
-                                            num_org[j] = nvl(xDetail, "");
+                                            num_org[j] = nvl(xDetail, "НомерОрганизации");
                                             j++;
                                         }
                                     }
@@ -372,25 +372,25 @@ namespace CnvSolsavanXml
                         {
 
                             bool bFound = false;
-                            if (amp_0[i1] != "24.1" || this.vermeta == "urn:welrorel-ru:rep800I:v1.2.4.5")
+                            if (amp_0[i1] != "24.1" || this.vermeta == "urn:cbr-ru:rep800I:v1.2.4.5")
                             {
                                 string str_amt = string.Empty;
                                 foreach (XmlNode xCat in xCur)
                                 {
-                                    if (nvl(xCat, "") == amp_0[i1])
+                                    if (nvl(xCat, "НомерСтроки") == amp_0[i1])
                                     {
 
                                         foreach (XmlNode xDetail in xCat.ChildNodes)
                                         {
-                                            if (nvl(xDetail, "") == num_org[i])
+                                            if (nvl(xDetail, "НомерОрганизации") == num_org[i])
                                             {
-                                                if (!string.IsNullOrEmpty(nvl(xDetail, "")))
+                                                if (!string.IsNullOrEmpty(nvl(xDetail, "ПризнакПИФ")))
                                                 {
                                                     break;
                                                 }
                                                 else
                                                 {
-                                                    str_amt = nvl(xDetail, "");
+                                                    str_amt = nvl(xDetail, "Значение803");
                                                     bFound = true;
                                                     break;
                                                 }
@@ -422,10 +422,10 @@ namespace CnvSolsavanXml
                                 
                                 XmlNode xCat = xCur.ChildNodes[i2];
                                 
-                                if (nvl(xCat, "") == amp_208[i1])
+                                if (nvl(xCat, "НомерСтроки") == amp_208[i1])
                                 {
                                     
-                                    if (r != 1 || i2 != 1 || nvl(xCat, "") != "2")
+                                    if (r != 1 || i2 != 1 || nvl(xCat, "НомерСтроки") != "2")
                                     {
                                         
                                         for (int i3 = 0; i3 < xCat.ChildNodes.Count; i3++)
@@ -433,24 +433,24 @@ namespace CnvSolsavanXml
                                             
                                             XmlNode xDetail = xCat.ChildNodes[i3];
                                             
-                                            string nn = nvl(xDetail, "");
+                                            string nn = nvl(xDetail, "НомерОрганизации");
                                             
-                                            if (pif == 0 && string.IsNullOrEmpty(nvl(xDetail, "")))
+                                            if (pif == 0 && string.IsNullOrEmpty(nvl(xDetail, "ПризнакПИФ")))
                                             {
                                                 if (nn == num_org[i])
                                                 {
                                                     bFound = true;
-                                                    line_ins.Add(nvl(xDetail, ""));
+                                                    line_ins.Add(nvl(xDetail, "Значение803"));
                                                     break;
                                                 }
                                             }
-                                            else if (pif == 1 && nvl(xDetail, "") == "1" && nn == num_org[i])
+                                            else if (pif == 1 && nvl(xDetail, "ПризнакПИФ") == "1" && nn == num_org[i])
                                             {
                                                 
                                                 bFound = true;
-                                                line_ins.Add(nvl(xDetail, ""));
+                                                line_ins.Add(nvl(xDetail, "Значение803"));
                                                 
-                                                if (nvl(xDetail, "") != "24")
+                                                if (nvl(xDetail, "НомерСтроки") != "24")
                                                 {
                                                     break;
                                                 }
@@ -459,7 +459,7 @@ namespace CnvSolsavanXml
                                                     
                                                     XmlNode xDetail2 = xCat.ChildNodes[i3 + 1];
                                                     
-                                                    if (nvl(xDetail2, "") == "24.1")
+                                                    if (nvl(xDetail2, "НомерСтроки") == "24.1")
                                                     {
                                                         break;
                                                     }
@@ -516,28 +516,28 @@ namespace CnvSolsavanXml
                         for (int i1 = 0; i1 < xCat.ChildNodes.Count; i1++)
                         {
                             XmlNode xDetail = xCat.ChildNodes[i1];
-                            if (nvl(xDetail, "") != "0" && nvl(xDetail, "") != "999")
+                            if (nvl(xDetail, "НомерОрганизации") != "0" && nvl(xDetail, "НомерОрганизации") != "999")
                             {
                                 if (pif == 0)
                                 {
-                                    if (string.IsNullOrEmpty(nvl(xDetail, "")))
+                                    if (string.IsNullOrEmpty(nvl(xDetail, "ПризнакПИФ")))
                                     {
                                         // опрелим для всех типов орг.кроме ПИФ
-                                        if (is_new_num_org(nvl(xDetail, "")))
+                                        if (is_new_num_org(nvl(xDetail, "НомерОрганизации")))
                                         {
-                                            num_org[j] = nvl(xDetail, "");
+                                            num_org[j] = nvl(xDetail, "НомерОрганизации");
                                             j++;
                                         }
                                     }
                                 }
                                 else if (pif == 1)
                                 {
-                                    if (nvl(xDetail, "") == "1")
+                                    if (nvl(xDetail, "ПризнакПИФ") == "1")
                                     {
                                         // определим для ПИФ
-                                        if (is_new_num_org(nvl(xDetail, "")))
+                                        if (is_new_num_org(nvl(xDetail, "НомерОрганизации")))
                                         {
-                                            num_org[j] = nvl(xDetail, "");
+                                            num_org[j] = nvl(xDetail, "НомерОрганизации");
                                             j++;
                                         }
                                     }
@@ -556,25 +556,25 @@ namespace CnvSolsavanXml
                         {
 
                             bool bFound = false;
-                            if (val0[i1] != "24.1" || this.vermeta == "urn:welrorel-ru:rep800I:v1.2.4.5")
+                            if (val0[i1] != "24.1" || this.vermeta == "urn:cbr-ru:rep800I:v1.2.4.5")
                             {
                                 string str_amt = string.Empty;
                                 foreach (XmlNode xCat in xCur)
                                 {
-                                    if (nvl(xCat, "") == val0[i1])
+                                    if (nvl(xCat, "НомерСтроки") == val0[i1])
                                     {
 
                                         foreach (XmlNode xDetail in xCat.ChildNodes)
                                         {
-                                            if (nvl(xDetail, "") == num_org[i])
+                                            if (nvl(xDetail, "НомерОрганизации") == num_org[i])
                                             {
-                                                if (!string.IsNullOrEmpty(nvl(xDetail, "")))
+                                                if (!string.IsNullOrEmpty(nvl(xDetail, "ПризнакПИФ")))
                                                 {
                                                     break;
                                                 }
                                                 else
                                                 {
-                                                    str_amt = nvl(xDetail, "");
+                                                    str_amt = nvl(xDetail, "Значение803");
                                                     bFound = true;
                                                     break;
                                                 }
@@ -606,39 +606,39 @@ namespace CnvSolsavanXml
 
                                 XmlNode xCat = xCur.ChildNodes[i2];
 
-                                if (nvl(xCat, "") == fld_803kk_r2_1[i1])
+                                if (nvl(xCat, "НомерСтроки") == fld_803kk_r2_1[i1])
                                 {
 
-                                    if (r != 1 || i2 != 1 || nvl(xCat, "") != "2")
+                                    if (r != 1 || i2 != 1 || nvl(xCat, "НомерСтроки") != "2")
                                     {
 
                                         for (int i3 = 0; i3 < xCat.ChildNodes.Count; i3++)
                                         {
 
                                             XmlNode xDetail = xCat.ChildNodes[i3];
-                                            string nn = nvl(xDetail, "");
+                                            string nn = nvl(xDetail, "НомерОрганизации");
 
-                                            if (pif == 0 && string.IsNullOrEmpty(nvl(xDetail, "")))
+                                            if (pif == 0 && string.IsNullOrEmpty(nvl(xDetail, "ПризнакПИФ")))
                                             {
                                                 if (nn == num_org[i])
                                                 {
                                                     bFound = true;
-                                                    line_ins.Add(nvl(xDetail, ""));
+                                                    line_ins.Add(nvl(xDetail, "Значение803"));
                                                     break;
                                                 }
                                             }
-                                            else if (pif == 1 && nvl(xDetail, "") == "1" && nn == num_org[i])
+                                            else if (pif == 1 && nvl(xDetail, "ПризнакПИФ") == "1" && nn == num_org[i])
                                             {
                                                 bFound = true;
-                                                line_ins.Add(nvl(xDetail, ""));
-                                                if (nvl(xDetail, "") != "24")
+                                                line_ins.Add(nvl(xDetail, "Значение803"));
+                                                if (nvl(xDetail, "НомерСтроки") != "24")
                                                 {
                                                     break;
                                                 }
                                                 else
                                                 {
                                                     XmlNode xDetail2 = xCat.ChildNodes[i3 + 1];
-                                                    if (nvl(xDetail2, "") == "24.1")
+                                                    if (nvl(xDetail2, "НомерСтроки") == "24.1")
                                                     {
                                                         break;
                                                     }
@@ -687,34 +687,34 @@ namespace CnvSolsavanXml
                 for (int i = 0; i < x802.ChildNodes.Count; i++)
                 {
                     XmlNode xCat = x802.ChildNodes[i];
-                    arr_amp[i] = nvl(xCat, "");
+                    arr_amp[i] = nvl(xCat, "НомерСтроки");
                     if (xCat.ChildNodes.Count > 1)
                     {
                         for (int i1 = 0; i1 < xCat.ChildNodes.Count; i1++)
                         {
                             XmlNode xDetail = xCat.ChildNodes[i1];
-                            if (nvl(xDetail, "") != "0")
+                            if (nvl(xDetail, "НомерОрганизации") != "0")
                             {
                                 if (pif == 0)
                                 {
-                                    if (string.IsNullOrEmpty(nvl(xDetail, "")))
+                                    if (string.IsNullOrEmpty(nvl(xDetail, "ПризнакПИФ")))
                                     {
                                         // опрелим для всех типов орг.кроме ПИФ
-                                        if (is_new_num_org(nvl(xDetail, "")))
+                                        if (is_new_num_org(nvl(xDetail, "НомерОрганизации")))
                                         {
-                                            num_org[j] = nvl(xDetail, "");
+                                            num_org[j] = nvl(xDetail, "НомерОрганизации");
                                             j++;
                                         }
                                     }
                                 }
                                 else if (pif == 1)
                                 {
-                                    if (nvl(xDetail, "") == "1")
+                                    if (nvl(xDetail, "ПризнакПИФ") == "1")
                                     {
                                         // определим для ПИФ
-                                        if (is_new_num_org(nvl(xDetail, "")))
+                                        if (is_new_num_org(nvl(xDetail, "НомерОрганизации")))
                                         {
-                                            num_org[j] = nvl(xDetail, "");
+                                            num_org[j] = nvl(xDetail, "НомерОрганизации");
                                             j++;
                                         }
                                     }
@@ -730,25 +730,25 @@ namespace CnvSolsavanXml
                     for (int i1 = 0; i1 < amp.Length; i1++)
                     {
 
-                        if (amp[i1] != "8.1" || this.vermeta == "urn:welrorel-ru:rep800I:v1.2.4.5")
+                        if (amp[i1] != "8.1" || this.vermeta == "urn:cbr-ru:rep800I:v1.2.4.5")
                         {
                             String sOutData = String.Empty;
                             foreach (XmlNode xCat in x802.ChildNodes)
                             {
-                                if (nvl(xCat, "") == amp[i1])
+                                if (nvl(xCat, "НомерСтроки") == amp[i1])
                                 {
                                     for (int i2 = 0; i2 < xCat.ChildNodes.Count; i2++)
                                     {
                                         XmlNode xDetail = xCat.ChildNodes[i2];
-                                        if (nvl(xDetail, "") == num_org[i])
+                                        if (nvl(xDetail, "НомерОрганизации") == num_org[i])
                                         {
-                                            if (pif == 0 && string.IsNullOrEmpty(nvl(xDetail, "")))
+                                            if (pif == 0 && string.IsNullOrEmpty(nvl(xDetail, "ПризнакПИФ")))
                                             {
-                                                sOutData = nvl(xDetail, "");
+                                                sOutData = nvl(xDetail, "Значение802");
                                             }
-                                            else if (pif == 1 && nvl(xDetail, "") == "1")
+                                            else if (pif == 1 && nvl(xDetail, "ПризнакПИФ") == "1")
                                             {
-                                                sOutData = nvl(xDetail, "");
+                                                sOutData = nvl(xDetail, "Значение802");
                                             }
                                             break;
                                         }
@@ -789,34 +789,34 @@ namespace CnvSolsavanXml
                 for (int i = 0; i < x802.ChildNodes.Count; i++)
                 {
                     XmlNode xCat = x802.ChildNodes[i];
-                    arr_amp[i] = nvl(xCat, "");
+                    arr_amp[i] = nvl(xCat, "НомерСтроки");
                     if (xCat.ChildNodes.Count > 1)
                     {
                         for (int i1 = 0; i1 < xCat.ChildNodes.Count; i1++)
                         {
                             XmlNode xDetail = xCat.ChildNodes[i1];
-                            if (nvl(xDetail, "") != "0")
+                            if (nvl(xDetail, "НомерОрганизации") != "0")
                             {
                                 if (pif == 0)
                                 {
-                                    if (string.IsNullOrEmpty(nvl(xDetail, "")))
+                                    if (string.IsNullOrEmpty(nvl(xDetail, "ПризнакПИФ")))
                                     {
                                         // опрелим для всех типов орг.кроме ПИФ
-                                        if (is_new_num_org(nvl(xDetail, "")))
+                                        if (is_new_num_org(nvl(xDetail, "НомерОрганизации")))
                                         {
-                                            num_org[j] = nvl(xDetail, "");
+                                            num_org[j] = nvl(xDetail, "НомерОрганизации");
                                             j++;
                                         }
                                     }
                                 }
                                 else if (pif == 1)
                                 {
-                                    if (nvl(xDetail, "") == "1")
+                                    if (nvl(xDetail, "ПризнакПИФ") == "1")
                                     {
                                         // определим для ПИФ
-                                        if (is_new_num_org(nvl(xDetail, "")))
+                                        if (is_new_num_org(nvl(xDetail, "НомерОрганизации")))
                                         {
-                                            num_org[j] = nvl(xDetail, "");
+                                            num_org[j] = nvl(xDetail, "НомерОрганизации");
                                             j++;
                                         }
                                     }
@@ -837,16 +837,16 @@ namespace CnvSolsavanXml
                             String sOutData = String.Empty;
                             foreach (XmlNode xCat in x802.ChildNodes)
                             {
-                                if (nvl(xCat, "") == amp[i1])
+                                if (nvl(xCat, "НомерСтроки") == amp[i1])
                                 {
                                     for (int i2 = 0; i2 < xCat.ChildNodes.Count; i2++)
                                     {
                                         XmlNode xDetail = xCat.ChildNodes[i2];
-                                        if (nvl(xDetail, "") == num_org[i])
+                                        if (nvl(xDetail, "НомерОрганизации") == num_org[i])
                                         {
-                                            if (string.IsNullOrEmpty(nvl(xDetail, "")))
+                                            if (string.IsNullOrEmpty(nvl(xDetail, "ПризнакПИФ")))
                                             {
-                                                sOutData = nvl(xDetail, "");
+                                                sOutData = nvl(xDetail, "Значение802");
                                                 break;
                                             }
                                         }
@@ -873,14 +873,14 @@ namespace CnvSolsavanXml
                             String sOutData = String.Empty;
                             foreach (XmlNode xCat in x802.ChildNodes)
                             {
-                                if (nvl(xCat, "") == amp[i1])
+                                if (nvl(xCat, "НомерСтроки") == amp[i1])
                                 {
                                     for (int i2 = 0; i2 < xCat.ChildNodes.Count; i2++)
                                     {
                                         XmlNode xDetail = xCat.ChildNodes[i2];
-                                        if (nvl(xDetail, "") == num_org[i] && nvl(xDetail, "") == "1")
+                                        if (nvl(xDetail, "НомерОрганизации") == num_org[i] && nvl(xDetail, "ПризнакПИФ") == "1")
                                         {
-                                            sOutData = nvl(xDetail, "");
+                                            sOutData = nvl(xDetail, "Значение802");
                                             break;
                                         }
                                     }
@@ -920,34 +920,34 @@ namespace CnvSolsavanXml
                 for (int i = 0; i < x802.ChildNodes.Count; i++)
                 {
                     XmlNode xCat = x802.ChildNodes[i];
-                    arr_amp[i] = nvl(xCat, "");
+                    arr_amp[i] = nvl(xCat, "НомерСтроки");
                     if (xCat.ChildNodes.Count > 1)
                     {
                         for (int i1 = 0; i1 < xCat.ChildNodes.Count; i1++)
                         {
                             XmlNode xDetail = xCat.ChildNodes[i1];
-                            if (nvl(xDetail, "") != "0")
+                            if (nvl(xDetail, "НомерОрганизации") != "0")
                             {
                                 if (pif == 0)
                                 {
-                                    if (string.IsNullOrEmpty(nvl(xDetail, "")))
+                                    if (string.IsNullOrEmpty(nvl(xDetail, "ПризнакПИФ")))
                                     {
                                         // опрелим для всех типов орг.кроме ПИФ
-                                        if (is_new_num_org(nvl(xDetail, "")))
+                                        if (is_new_num_org(nvl(xDetail, "НомерОрганизации")))
                                         {
-                                            num_org[j] = nvl(xDetail, "");
+                                            num_org[j] = nvl(xDetail, "НомерОрганизации");
                                             j++;
                                         }
                                     }
                                 }
                                 else if (pif == 1)
                                 {
-                                    if (nvl(xDetail, "") == "1")
+                                    if (nvl(xDetail, "ПризнакПИФ") == "1")
                                     {
                                         // определим для ПИФ
-                                        if (is_new_num_org(nvl(xDetail, "")))
+                                        if (is_new_num_org(nvl(xDetail, "НомерОрганизации")))
                                         {
-                                            num_org[j] = nvl(xDetail, "");
+                                            num_org[j] = nvl(xDetail, "НомерОрганизации");
                                             j++;
                                         }
                                     }
@@ -968,16 +968,16 @@ namespace CnvSolsavanXml
                             String sOutData = String.Empty;
                             foreach (XmlNode xCat in x802.ChildNodes)
                             {
-                                if (nvl(xCat, "") == amp[i1])
+                                if (nvl(xCat, "НомерСтроки") == amp[i1])
                                 {
                                     for (int i2 = 0; i2 < xCat.ChildNodes.Count; i2++)
                                     {
                                         XmlNode xDetail = xCat.ChildNodes[i2];
-                                        if (nvl(xDetail, "") == num_org[i])
+                                        if (nvl(xDetail, "НомерОрганизации") == num_org[i])
                                         {
-                                            if (string.IsNullOrEmpty(nvl(xDetail, "")))
+                                            if (string.IsNullOrEmpty(nvl(xDetail, "ПризнакПИФ")))
                                             {
-                                                sOutData = nvl(xDetail, "");
+                                                sOutData = nvl(xDetail, "Значение802");
                                                 break;
                                             }
                                         }
@@ -1004,14 +1004,14 @@ namespace CnvSolsavanXml
                             String sOutData = String.Empty;
                             foreach (XmlNode xCat in x802.ChildNodes)
                             {
-                                if (nvl(xCat, "") == amp[i1])
+                                if (nvl(xCat, "НомерСтроки") == amp[i1])
                                 {
                                     for (int i2 = 0; i2 < xCat.ChildNodes.Count; i2++)
                                     {
                                         XmlNode xDetail = xCat.ChildNodes[i2];
-                                        if (nvl(xDetail, "") == num_org[i] && nvl(xDetail, "") == "1")
+                                        if (nvl(xDetail, "НомерОрганизации") == num_org[i] && nvl(xDetail, "ПризнакПИФ") == "1")
                                         {
-                                            sOutData = nvl(xDetail, "");
+                                            sOutData = nvl(xDetail, "Значение802");
                                             break;
                                         }
                                     }

@@ -22,7 +22,7 @@ namespace CnvSolsavanXml
                         for (int i = 0; i < kol_NameRows.ChildNodes.Count; i++)
                         {
                             node = kol_NameRows.ChildNodes[i];
-                            SolsavanLine kp = new SolsavanLine(getCat_(nvl(node)));
+                            SolsavanLine kp = new SolsavanLine(getCat_(nvl(node, "КатегорияГруппы")));
                             kp.Add("999");
                             kp.Add("");
 
@@ -30,7 +30,7 @@ namespace CnvSolsavanXml
                             for (int t = 0; t < node.ChildNodes.Count; t++)
                             {
                                 rows = node.ChildNodes[t];
-                                string str = nvl(rows);
+                                string str = nvl(rows, "НомерСтроки");
 
                                 if (t == 14)
                                 {
@@ -38,7 +38,7 @@ namespace CnvSolsavanXml
                                         kp.Add("");
                                 }
 
-                                kp.Add(nvl(rows)); j++;
+                                kp.Add(nvl(rows, "Значение802")); j++;
 
                                 if (j == 30 || j == 51)
                                     if (vermeta != "urn:cbr-ru:rep800I:v2.0.4.5" && vermeta != "urn:cbr-ru:rep800I:v3.0.4.5" && vermeta != "urn:cbr-ru:rep800I:v4.0.4.5")
@@ -67,17 +67,17 @@ namespace CnvSolsavanXml
                             for (int i = 0; i < tab.ChildNodes.Count; i++)
                             {
                                 node = tab.ChildNodes[i];
-                                SolsavanLine kp = new SolsavanLine(getCat_(nvl(node)), "999");
+                                SolsavanLine kp = new SolsavanLine(getCat_(nvl(node, "КатегорияГруппы")), "999");
                                 for (int t = 0; t < node.ChildNodes.Count; t++)
                                 {
                                     rows = node.ChildNodes[t];
-                                    string str = nvl(rows);
-                                    kp.Add(nvl(rows));
+                                    string str = nvl(rows, "НомерСтроки");
+                                    kp.Add(nvl(rows, "Значение803"));
 
                                     if ((str == "25" && vermeta == "urn:cbr-ru:rep800I:v4.0.4.5") || ( str == "25" && vermeta == "urn:cbr-ru:rep800I:v3.0.4.5" ) || ( str == "25" && vermeta == "urn:cbr-ru:rep800I:v2.0.4.5") || ( str == "24" && vermeta != "urn:cbr-ru:rep800I:v2.0.4.5" && vermeta != "urn:cbr-ru:rep800I:v3.0.4.5" && vermeta != "urn:cbr-ru:rep800I:v4.0.4.5"))
                                     {
                                         XmlNode node0 = node.ChildNodes[t + 1];
-                                        if (nvl(node0) != "24.1")
+                                        if (nvl(node0, "НомерСтроки") != "24.1")
                                         {
                                             kp.Add("");
                                         }
@@ -124,9 +124,9 @@ namespace CnvSolsavanXml
                     SolsavanLine ra = new SolsavanLine();
                     ra.Add(node.Attributes["НомерОрганизации"].Value);
                     ra.Add(node.Attributes["ПолноеНаим"].Value);
-                    ra.Add(nvl(node));
+                    ra.Add(nvl(node, "СокрНаим"));
                     ra.Add("");
-                    ra.Add(getCat_(nvl(node)));
+                    ra.Add(getCat_(nvl(node, "Категория")));
                     dat800I.addLine(ra);
                 }
             }
@@ -147,7 +147,7 @@ namespace CnvSolsavanXml
                         rem1 = "1",
                         rem2 = "1",
                         rem3 = "",
-                        cat_ = getCat_(nvl(node));
+                        cat_ = getCat_(nvl(node, "КатегорияГруппы"));
                     for (int j = 0; j < node.ChildNodes.Count; j++)
                     {
                         rows = node.ChildNodes[j];
@@ -172,7 +172,7 @@ namespace CnvSolsavanXml
         {
             bool f1btn = false;
             int maxbyte = 254;
-            string txt_f = nvl(dat), tCode = "1", rem1 = "1", rem2 = "";
+            string txt_f = nvl(dat, "Пояснение"), tCode = "1", rem1 = "1", rem2 = "";
             do
             {
                 SolsavanLine kp = new SolsavanLine();
@@ -256,10 +256,10 @@ namespace CnvSolsavanXml
                     for (int k = 0; k < tab.ChildNodes.Count; k++)
                     {
                         node1 = tab.ChildNodes[k];
-                        if (nvl(node1) == rem)
+                        if (nvl(node1, "КодСтроки") == rem)
                         {
-                            ss.Add(nvl(node1));
-                            ss.Add(nvl(node1));
+                            ss.Add(nvl(node1, "НормЗначение"));
+                            ss.Add(nvl(node1, "ФактЗначение"));
                             f_rew = true;
                         }
                     }
@@ -284,12 +284,12 @@ namespace CnvSolsavanXml
                     for (int i = 0; i < tab.ChildNodes.Count; i++)
                     {
                         node = tab.ChildNodes[i];
-                        if (nvl(node) == i1.ToString())
+                        if (nvl(node, "НомерСтроки") == i1.ToString())
                         {
                             f_rew = true;
                             SolsavanLine kp = new SolsavanLine();
-                            kp.Add(nvl(node));
-                            kp.Add(nvl(node));
+                            kp.Add(nvl(node, "НормЗначение"));
+                            kp.Add(nvl(node, "ФактЗначение"));
                             dat800I.addLine(kp);
                         }
                     }
@@ -300,12 +300,12 @@ namespace CnvSolsavanXml
                     }
                 }
                 SolsavanLine sss = new SolsavanLine();
-                sss.Add(nvl(tab));
-                sss.Add(nvl(tab));
+                sss.Add(nvl(tab, "НормЗначение4"));
+                sss.Add(nvl(tab, "ФактЗначение4"));
                 dat800I.addLine(sss);
                 sss.Clear();
-                sss.Add(nvl(tab));
-                sss.Add(nvl(tab));
+                sss.Add(nvl(tab, "НормЗначение5"));
+                sss.Add(nvl(tab, "ФактЗначение5"));
                 dat800I.addLine(sss);
 
             }
@@ -373,10 +373,10 @@ namespace CnvSolsavanXml
                 {
                     node = tab.ChildNodes[i];
                     SolsavanLine kp = new SolsavanLine();
-                    kp.Add(nvl(node));
-                    kp.Add(nvl(node));
-                    kp.Add(nvl(node));
-                    kp.Add(nvl(node));
+                    kp.Add(nvl(node, "КодСтраны"));
+                    kp.Add(nvl(node, "НаимСтраны"));
+                    kp.Add(nvl(node, "Надбавка"));
+                    kp.Add(nvl(node, "Требования"));
                     kp.Add("100");
                     kp.Add(tr6TipCode);
                     kp.Add(tr6Remarks1);
@@ -387,7 +387,7 @@ namespace CnvSolsavanXml
                     dat800I.addLine(kp);
                 }
                 SolsavanLine lr6 = new SolsavanLine("", "Совокупная величина требований", "");
-                lr6.Add(nvl(tab));
+                lr6.Add(nvl(tab, "СовокупТребования"));
                 lr6.Add("200");
                 lr6.Add("1");
                 lr6.Add("2");
@@ -448,8 +448,8 @@ namespace CnvSolsavanXml
                                 {
                                     foreach (XmlElement node3 in node2.ChildNodes)
                                     {
-                                        cod_str = nvl(node2);
-                                        cat_str = nvl(node2);
+                                        cod_str = nvl(node2, "НомерСтроки");
+                                        cat_str = nvl(node2, "ПризнакСтроки");
                                         if (node3 != null && node3.Attributes["НомерОрганизации"].Value == "0")
                                         {
                                             SolsavanLine kp1 = new SolsavanLine(rem);
@@ -488,7 +488,7 @@ namespace CnvSolsavanXml
                     node = tab.ChildNodes[i];
                     if (n_org == node.Attributes["НомерОрганизации"].Value)
                     {
-                        s = nvl(node);
+                        s = nvl(node, "Категория");
                         s = getCat_(s);
                     }
                 }
@@ -542,7 +542,7 @@ namespace CnvSolsavanXml
             {
                 foreach (XmlNode node1 in tab.ChildNodes)
                 {
-                    if (node1 != null && nvl(node1) == "1")
+                    if (node1 != null && nvl(node1, "НомерРаздела") == "1")
                     {
                         foreach (string n_org in get_nom_org_Cat(dat, Kat, "1", PIF))
                         {
@@ -633,7 +633,7 @@ namespace CnvSolsavanXml
                                             if (node3 != null && node3.Attributes["КодСтроки"].Value == rem)
                                             {
                                                 SolsavanLine kp2 = new SolsavanLine("", rem);
-                                                kp2.Add(nvl(node3)); kp2.Add("1"); kp2.Add(j.ToString()); kp2.Add("");
+                                                kp2.Add(nvl(node3, "Значение805")); kp2.Add("1"); kp2.Add(j.ToString()); kp2.Add("");
                                                 j++;
                                                 dat800I.addLine(kp2);
                                                 f_rew = true;
@@ -694,8 +694,8 @@ namespace CnvSolsavanXml
                                             SolsavanLine kp1 = new SolsavanLine(getKodStr_(rem));
                                             kp1.Add(nvl(node2, "Значение805"));
                                             kp1.Add(""); kp1.Add(""); kp1.Add(""); kp1.Add(""); kp1.Add(""); kp1.Add("");
-                                            kp1.Add(nvl(rowNode));
-                                            kp1.Add(nvl(rowNode));
+                                            kp1.Add(nvl(rowNode, "НомерСтроки"));
+                                            kp1.Add(nvl(rowNode, "ПризнакСтроки"));
                                             dat800I.addLine(kp1);
                                             f_rew = true;
                                         }
@@ -849,7 +849,7 @@ namespace CnvSolsavanXml
                                             if (node3 != null && node3.Attributes["КодСтроки"].Value == rem)
                                             {
                                                 SolsavanLine kp2 = new SolsavanLine("", getKodStr_(rem));
-                                                kp2.Add(nvl(node3)); kp2.Add("1"); kp2.Add(j.ToString()); kp2.Add("");
+                                                kp2.Add(nvl(node3, "Значение805")); kp2.Add("1"); kp2.Add(j.ToString()); kp2.Add("");
                                                 j++;
                                                 dat800I.addLine(kp2);
                                                 f_rew = true;
@@ -896,11 +896,11 @@ namespace CnvSolsavanXml
                                 {
                                     if (node3 != null && node3.Attributes["НомерОрганизации"].Value == "0")
                                     {
-                                        SolsavanLine kp1 = new SolsavanLine(nvl(node2));
+                                        SolsavanLine kp1 = new SolsavanLine(nvl(node2, "КодСтроки"));
                                         kp1.Add(nvl(node3, "Значение805"));
                                         kp1.Add(""); kp1.Add(""); kp1.Add(""); kp1.Add(""); kp1.Add(""); kp1.Add("");
-                                        kp1.Add(nvl(node2));
-                                        kp1.Add(nvl(node2));
+                                        kp1.Add(nvl(node2, "НомерСтроки"));
+                                        kp1.Add(nvl(node2, "ПризнакСтроки"));
                                         kp1.Add("1"); kp1.Add("0"); kp1.Add("1");
                                         dat800I.addLine(kp1);
                                     }

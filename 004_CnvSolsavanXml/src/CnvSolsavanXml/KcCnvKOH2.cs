@@ -616,8 +616,8 @@ namespace CnvSolsavanXml {
             }
             for (int i = 0; i < Spp.ChildNodes.Count; i++) {
                 XmlNode fPIF = Spp.ChildNodes[i];
-                string ParentDoc = this.nvl(fPIF, "");
-                SolsavanLine lin800I = new SolsavanLine(ParentDoc, this.nvl(fPIF, ""));
+                string ParentDoc = this.nvl(fPIF, "НомерОрганизации");
+                SolsavanLine lin800I = new SolsavanLine(ParentDoc, this.nvl(fPIF, "ПолноеНаим"));
                 this.line_ap_add_empty(lin800I, 2);
                 lin800I.Add("100");
                 lin800I.Add("1");
@@ -626,9 +626,9 @@ namespace CnvSolsavanXml {
                 dat800I.addLine(lin800I);
                 for (int j = 0; j < fPIF.ChildNodes.Count; j++) {
                     XmlNode secPIF = fPIF.ChildNodes[j];
-                    SolsavanLine lin801PIF = new SolsavanLine(ParentDoc, this.nvl(secPIF, ""));
-                    lin801PIF.Add(KcConverter.CnvDisDateToStrDate(this.nvl(secPIF, "")));
-                    lin801PIF.Add(KcConverter.CnvDisDateToStrDate(this.nvl(secPIF, "")));
+                    SolsavanLine lin801PIF = new SolsavanLine(ParentDoc, this.nvl(secPIF, "ПолноеНаим"));
+                    lin801PIF.Add(KcConverter.CnvDisDateToStrDate(this.nvl(secPIF, "ДатаНачала")));
+                    lin801PIF.Add(KcConverter.CnvDisDateToStrDate(this.nvl(secPIF, "ДатаОкончания")));
                     lin801PIF.Add("110");
                     lin801PIF.Add("1");
                     lin801PIF.Add("0");
@@ -645,10 +645,10 @@ namespace CnvSolsavanXml {
             }
             for (int i = 0; i < Spp.ChildNodes.Count; i++) {
                 XmlNode fPIF = Spp.ChildNodes[i];
-                string ParentDoc = this.nvl(fPIF, "");
-                SolsavanLine lin800I = new SolsavanLine(ParentDoc, this.nvl(fPIF, ""));
+                string ParentDoc = this.nvl(fPIF, "НомерОрганизации");
+                SolsavanLine lin800I = new SolsavanLine(ParentDoc, this.nvl(fPIF, "ПолноеНаим"));
                 this.line_ap_add_empty(lin800I, 2);
-                lin800I.Add(this.nvl(fPIF, ""));
+                lin800I.Add(this.nvl(fPIF, "РегНомер"));
                 lin800I.Add("100");
                 lin800I.Add("1");
                 lin800I.Add("1");
@@ -656,9 +656,9 @@ namespace CnvSolsavanXml {
                 dat800I.addLine(lin800I);
                 for (int j = 0; j < fPIF.ChildNodes.Count; j++) {
                     XmlNode secPIF = fPIF.ChildNodes[j];
-                    SolsavanLine lin801PIF = new SolsavanLine(ParentDoc, this.nvl(secPIF, ""));
-                    lin801PIF.Add(KcConverter.CnvDisDateToStrDate(this.nvl(secPIF, "")));
-                    lin801PIF.Add(KcConverter.CnvDisDateToStrDate(this.nvl(secPIF, "")));
+                    SolsavanLine lin801PIF = new SolsavanLine(ParentDoc, this.nvl(secPIF, "ПолноеНаим"));
+                    lin801PIF.Add(KcConverter.CnvDisDateToStrDate(this.nvl(secPIF, "ДатаНачала")));
+                    lin801PIF.Add(KcConverter.CnvDisDateToStrDate(this.nvl(secPIF, "ДатаОкончания")));
                     lin801PIF.Add("");
                     lin801PIF.Add("110");
                     lin801PIF.Add("1");
@@ -768,7 +768,7 @@ namespace CnvSolsavanXml {
                     }
                     SolsavanLine lin800I = new SolsavanLine(values800I[0]);
                     XmlNode nodeVal802 = lin802.ChildNodes[0];
-                    lin800I.Add(this.nvl(nodeVal802, ""));
+                    lin800I.Add(this.nvl(nodeVal802, "Значение802"));
                     this.line_ap_add_empty(lin800I, 6);
                     flds800I_i = 1;
                     while ((flds800I_i < 3)) {

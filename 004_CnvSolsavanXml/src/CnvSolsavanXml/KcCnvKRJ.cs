@@ -59,7 +59,8 @@ namespace CnvSolsavanXml
                 makeSolsavanPoyasnLine2(inl[0]);
 
                 Console.WriteLine(DateTime.Now.ToLongTimeString() + " SaveToLine ");
-                
+                SaveToLine(rep);
+
                 outl[0] = "file://" + outPath;
             }
             catch (Exception e)
@@ -117,7 +118,7 @@ namespace CnvSolsavanXml
                             SaveToTemp(retList, swNomd);
 
                             // Выход из цикла раздела
-                            if (r.NodeType == XmlNodeType.EndElement && r.Name == "Данные7504")
+                            if (r.NodeType == XmlNodeType.EndElement && r.Name == "Данные501")
                                 break;
 
                         }
@@ -151,7 +152,7 @@ namespace CnvSolsavanXml
             List<string> lstResult = new List<string>();
             List<string> tmp = new List<string>();
 
-            SolsavanStrKRJ kl = new SolsavanStrKRJ(30);
+            SolsavanStrKRJ kl = new SolsavanStrKRJ(31);
 
             using (xmlReader)
             {
@@ -166,7 +167,7 @@ namespace CnvSolsavanXml
                     {
                         if (xmlReader.IsStartElement("КОДанные"))
                         {
-                            kl = new SolsavanStrKRJ(30); ;
+                            kl = new SolsavanStrKRJ(31); ;
                             kl.KoDat(xmlReader);
                         }
                         else if (xmlReader.IsStartElement("ДанныеБС"))
@@ -185,13 +186,13 @@ namespace CnvSolsavanXml
                         {
                             if (!bObrem)
                                 lstResult.Add(kl.ToString());
-                            kl = new SolsavanStrKRJ(30);
+                            kl = new SolsavanStrKRJ(31);
                         }
                         else if (string.Compare(xmlReader.Name, "Обременение", StringComparison.InvariantCulture) == 0)
                         {
                             bObrem = true;
                             lstResult.Add(kl.ToString());
-                            kl = new SolsavanStrKRJ(30);
+                            kl = new SolsavanStrKRJ(31);
                         }
                     }
                 }
@@ -199,6 +200,30 @@ namespace CnvSolsavanXml
             return lstResult;
         }
 
+
+        public void SaveToLine(SolsaVanReport rep)
+        {
+            //сохраняем отчет в файл
+            using (StreamWriter sw = new StreamWriter(outPath, false, Encoding.GetEncoding(866)))
+            {
+                sw.NewLine = "\r\n";
+                // заголовок
+                sw.WriteLine(rep.outHeader7504());
+                // отчет REKW
+                rep.getForm("REKW").outForm(sw);
+                // отчет F501
+                sw.WriteLine("BEGIN_FORM F501 FULL");
+                foreach (string s in File.ReadAllLines(NomdPath, Encoding.GetEncoding(866)))
+                    sw.WriteLine(s);
+                sw.WriteLine("END_FORM F501 0");
+                // OED, SOD, протокол, пояснение
+                foreach (string f in new string[] { "OED_RJ", "SOD_RJ", "KRJ_PROT", "FTX" })
+                    if (rep.getForm(f) != null)
+                        rep.getForm(f).outForm(sw);
+                sw.WriteLine("END_REPORT 0");
+            }
+            Directory.Delete(TempPath, true);
+        }
 
         void SaveToTemp(List<string> lst, StreamWriter sw)
         {

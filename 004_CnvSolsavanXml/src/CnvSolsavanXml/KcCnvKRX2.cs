@@ -243,8 +243,8 @@ namespace CnvSolsavanXml
         private void MakeData()
         {
             XmlNode nf = xml.DocumentElement["Данные410"];
-            string SOKOPF = nvl(nf, "");
-            string SSVIFT = nvl(nf, "");
+            string SOKOPF = nvl(nf, "ОКОПФ");
+            string SSVIFT = nvl(nf, "СВИФТ");
             r1(nf);
             r2(nf);
             r3(nf);
@@ -283,7 +283,7 @@ namespace CnvSolsavanXml
                 foreach (XmlNode n in nf.ChildNodes)
                 {
                     l = new SolsavanLine();
-                    string ns = nvl(n, "");
+                    string ns = nvl(n, "КодАктива");
                     if (ns == s && l2 == 1)
                     {
                         l.Add("ST");
@@ -304,11 +304,11 @@ namespace CnvSolsavanXml
                         l.Add(rns);
                         l.Add(ns);
                         l.Add("");
-                        l.Add(nvl(n, ""));
-                        l.Add(nvl(n, ""));
-                        l.Add(nvl(n, ""));
-                        l.Add(nvl(n, ""));
-                        l.Add(nvl(n, ""));
+                        l.Add(nvl(n, "КодСектора"));
+                        l.Add(nvl(n, "КодСтраны"));
+                        l.Add(nvl(n, "Валюта"));
+                        l.Add(nvl(n, "КодСрочн"));
+                        l.Add(nvl(n, "сумма"));
                         l.Add("1");
                         l.Add("0");
                         l.Add("1");
@@ -322,11 +322,11 @@ namespace CnvSolsavanXml
                         l.Add(rns);
                         l.Add(ns);
                         l.Add("");
-                        l.Add(nvl(n, ""));
-                        l.Add(nvl(n, ""));
-                        l.Add(nvl(n, ""));
-                        l.Add(nvl(n, ""));
-                        l.Add(nvl(n, ""));
+                        l.Add(nvl(n, "КодСектора"));
+                        l.Add(nvl(n, "КодСтраны"));
+                        l.Add(nvl(n, "Валюта"));
+                        l.Add(nvl(n, "КодСрочн"));
+                        l.Add(nvl(n, "сумма"));
                         l.Add("1");
                         l.Add("0");
                         l.Add("1");
@@ -354,7 +354,7 @@ namespace CnvSolsavanXml
                 foreach (XmlNode n in nf.ChildNodes)
                 {
                     SolsavanLine l = new SolsavanLine();
-                    string ns = nvl(n, "");
+                    string ns = nvl(n, "КодАктива");
                     if (ns == s && l2 == 1)
                     {
                         l.Add("ST");
@@ -374,11 +374,11 @@ namespace CnvSolsavanXml
                         l.Add(rns);
                         l.Add(ns);
                         l.Add("");
-                        l.Add(nvl(n, ""));
+                        l.Add(nvl(n, "КодСектора"));
                         l.Add("");
-                        l.Add(nvl(n, ""));
+                        l.Add(nvl(n, "Валюта"));
                         l.Add("");
-                        l.Add(nvl(n, ""));
+                        l.Add(nvl(n, "сумма"));
                         l.Add("1");
                         l.Add("0");
                         l.Add("1");
@@ -392,11 +392,11 @@ namespace CnvSolsavanXml
                         l.Add(rns);
                         l.Add(ns);
                         l.Add("");
-                        l.Add(nvl(n, ""));
+                        l.Add(nvl(n, "КодСектора"));
                         l.Add("");
-                        l.Add(nvl(n, ""));
+                        l.Add(nvl(n, "Валюта"));
                         l.Add("");
-                        l.Add(nvl(n, ""));
+                        l.Add(nvl(n, "сумма"));
                         l.Add("1");
                         l.Add("0");
                         l.Add("1");
@@ -427,12 +427,12 @@ namespace CnvSolsavanXml
                     rns = kstr + k.ToString();
                     l.Add(rns);
                     l.Add("");
-                    l.Add(nvl(n, ""));
-                    l.Add(nvl(n, ""));
-                    l.Add(nvl(n, ""));
-                    l.Add(nvl(n, ""));
-                    l.Add(nvl(n, ""));
-                    l.Add(nvl(n, ""));
+                    l.Add(nvl(n, "КодТреб"));
+                    l.Add(nvl(n, "КодСектора"));
+                    l.Add(nvl(n, "КодСтраны"));
+                    l.Add(nvl(n, "Валюта"));
+                    l.Add(nvl(n, "КодСрочн"));
+                    l.Add(nvl(n, "сумма"));
                     l.Add("1");
                     l.Add("1");
                     l.Add("");
@@ -465,8 +465,8 @@ namespace CnvSolsavanXml
                     l.Add("");
                     l.Add("");
                     l.Add("");
-                    l.Add(nvl(n, ""));
-                    l.Add(nvl(n, ""));
+                    l.Add(nvl(n, "КодСрочн"));
+                    l.Add(nvl(n, "сумма"));
                     l.Add("1");
                     l.Add("1");
                     l.Add("");
@@ -496,8 +496,8 @@ namespace CnvSolsavanXml
                     l.Add(rns);
                     l.Add("");
                     l.Add("");
-                    l.Add(nvl(n, ""));
-                    l.Add(nvl(n, ""));
+                    l.Add(nvl(n, "КодСектора"));
+                    l.Add(nvl(n, "КодСтраны"));
                     l.Add("");
                     l.Add("");
                     l.Add("");

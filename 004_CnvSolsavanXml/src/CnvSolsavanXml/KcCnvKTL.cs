@@ -237,6 +237,7 @@ namespace CnvSolsavanXml
             if (xml.GetElementsByTagName("НетДанных").Count > 0)
             {
                 makeFtx4("F406_FTX4");
+                Make_period();
                 return;
             }
 
@@ -255,18 +256,18 @@ namespace CnvSolsavanXml
                 SolsavanForm form = new SolsavanForm("F406_FL");
                 SolsavanLine line = new SolsavanLine();
 
-                line.Add(nvl(_count[0], ""));
+                line.Add(nvl(_count[0], "КолФил"));
                 form.addLine(line);
                 line.Clear();
 
-                line.Add(nvl(_count[0], ""));
+                line.Add(nvl(_count[0], "КолФилВкл"));
                 form.addLine(line);
                 line.Clear();
 
-                if (nvl(_count[0], "") == "1")
+                if (nvl(_count[0], "ПризнНулПоказ") == "1")
                     line.Add("");
                 else
-                    line.Add(nvl(_count[0], ""));
+                    line.Add(nvl(_count[0], "ПризнНулПоказ"));
 
                 form.addLine(line);
                 rep.AddForm(form);
@@ -286,29 +287,29 @@ namespace CnvSolsavanXml
                 {
                     SolsavanLine line = new SolsavanLine();
 
-                    line.Add(nvl(zap, ""));
-                    line.Add(KcConverter.CnvDisDateToStrDate(nvl(zap, "")));
-                    line.Add(nvl(zap, ""));
-                    line.Add(nvl(zap, ""));
-                    line.Add(nvl(zap, ""));
-                    line.Add(nvl(zap, ""));
-                    line.Add(nvl(zap, ""));
-                    line.Add(nvl(zap, ""));
+                    line.Add(nvl(zap, "РегнКОФил"));
+                    line.Add(KcConverter.CnvDisDateToStrDate(nvl(zap, "ДатаОпер")));
+                    line.Add(nvl(zap, "КодОпер"));
+                    line.Add(nvl(zap, "Описание"));
+                    line.Add(nvl(zap, "КодВал"));
+                    line.Add(nvl(zap, "ПлатежНерезид"));
+                    line.Add(nvl(zap, "ПлатежОтНерез"));
+                    line.Add(nvl(zap, "БИК"));
                     try
                     {
-                        line.Add(nvl(zap, "").Substring(0, 7));
+                        line.Add(nvl(zap, "СВИФТ").Substring(0, 7));
                     }
-                    catch { line.Add(nvl(zap, "")); }
+                    catch { line.Add(nvl(zap, "СВИФТ")); }
                     try
                     {
-                        line.Add(nvl(zap, "").Substring(7, 3));
+                        line.Add(nvl(zap, "СВИФТ").Substring(7, 3));
                     }
                     catch { line.Add(""); }
-                    line.Add(nvl(zap, ""));
-                    line.Add(nvl(zap, ""));
+                    line.Add(nvl(zap, "КодСтрБНрзд"));
+                    line.Add(nvl(zap, "НаимРез"));
                     
                     string val = "";
-                    switch (nvl(zap, ""))
+                    switch (nvl(zap, "ВидРез"))
                     {
                         case "ЮРЛИЦО":
                             val = "1";
@@ -325,16 +326,16 @@ namespace CnvSolsavanXml
                     }
 
                     line.Add(val);
-                    line.Add(nvl(zap, ""));
-                    line.Add(nvl(zap, ""));
-                    line.Add(nvl(zap, ""));
-                    line.Add(nvl(zap, ""));
-                    line.Add(nvl(zap, ""));
-                    line.Add(nvl(zap, ""));
-                    line.Add(nvl(zap, ""));
-                    line.Add(nvl(zap, ""));
-                    line.Add(nvl(zap, ""));
-                    line.Add(nvl(zap, ""));
+                    line.Add(nvl(zap, "КодРез"));
+                    line.Add(nvl(zap, "ПокупПрод"));
+                    line.Add(nvl(zap, "НаимНерез"));
+                    line.Add(nvl(zap, "КодНерез"));
+                    line.Add(nvl(zap, "КодТипаНерез"));
+                    line.Add(nvl(zap, "КодВидаКонтр"));
+                    line.Add(nvl(zap, "ТипКонтр"));
+                    line.Add(nvl(zap, "Прим15"));
+                    line.Add(nvl(zap, "Прим16"));
+                    line.Add(nvl(zap, "Прим"));
 
                     form.addLine(line);
                 }

@@ -112,7 +112,7 @@ namespace CnvSolsavanXml
                 if (isEndForm(sl))
                     break;
 
-                if (!string.IsNullOrEmpty(get_i(sl, 0)))
+                if (!string.IsNullOrEmpty(get_i(sl, 1)))
                 {
                     XmlElement el = xml.CreateElement("Лицензии");
                     dt.AppendChild(el);

@@ -32,7 +32,7 @@ namespace CnvSolsavanXml {
                 oe.SetAttribute("ДатаВремяФормирования", getHeaderMakeDateLine());
                 
                 string s = SolsavanStrings[0];
-                int kl  = getField(s, 2);
+                string kl  = getField(s, 2);
                 //обработка составитель
                 XmlNode noe;
                 XmlElement xoe;

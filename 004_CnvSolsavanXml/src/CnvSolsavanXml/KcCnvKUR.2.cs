@@ -2039,7 +2039,7 @@ namespace CnvSolsavanXml
                     AppendAttribute_2(elt16, "NТехнДок", getFieldComma(s, 0));
                     AppendAttribute_2(elt16, "ДатаДок", CnvStrDateToDisDate(getFieldComma(s, 1)));
                     AppendAttribute_2(elt16, "NДок", getFieldComma(s, 2));
-                    AppendAttribute_2(elt16, "НаимДок", getFieldComma(s, 3) + " " + getFieldComma(s, 4));
+                    AppendAttribute_2(elt16, "НаимДок", (getFieldComma(s, 3) + " " + getFieldComma(s, 4)).TrimEnd());
                     AppendAttribute(elt16, "КодОргана", getFieldComma(s, 5));
                     AppendAttribute(elt16, "НаимИнОргана", getFieldComma(s, 7));
                     AppendAttribute_2(elt16, "ИмяФайлаДок", getFieldComma(s, 8));

@@ -17,7 +17,7 @@ namespace CnvSolsavanXml
             createRoot("Ф0409722", "urn:cbr-ru:rep0409722:v1.1.4.5");
             servRekvLine();
             root = xml.DocumentElement;
-            root.Attributes["Периодичность"].Value = "суточная";
+            root.SetAttribute("Периодичность", "суточная");
             root["Составитель"].RemoveChild(root?.GetElementsByTagName("ГлавБух")[0]);
             dat = xml.CreateElement("Данные0409722");
             root.AppendChild(dat);

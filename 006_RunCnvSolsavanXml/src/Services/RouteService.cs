@@ -15,7 +15,7 @@ namespace RunCnvSolsavanXml.Services
         public string LoadFormCode(string fileName)
         {
             string firstLine, secondLine;
-            using (var sr = new StreamReader(fileName, Encoding.Default))
+            using (var sr = new StreamReader(fileName, Encoding.GetEncoding(1251)))
             {
                 firstLine = sr.ReadLine();
                 secondLine = sr.ReadLine();
