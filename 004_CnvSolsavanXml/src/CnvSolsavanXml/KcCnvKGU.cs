@@ -86,20 +86,9 @@ namespace CnvSolsavanXml
 			{
 				SolsavanLine kl = new SolsavanLine();
 				kl.Add(xn.Attributes["НомПП"].Value);
-				if (xn.Attributes["ОтсутОтчДата"] != null)
-					kl.Add("");
-				if (xn.Attributes["Решение"].Value == "x")  // да
-				{
-					kl.Add(xn.Attributes["Решение"].Value);
-					kl.Add("");
-				}
-				else
-				{
-					kl.Add("");
-					kl.Add(xn.Attributes["Решение"].Value);
-				}
-				if (xn.Attributes["ОтчетДата"] != null)
-					kl.Add(CnvDisDateToStrDate(xn.Attributes["ОтчетДата"].Value));
+				kl.Add(nvl(xn.Attributes["ОтсутОтчДата"]));
+				kl.Add(xn.Attributes["Решение"].Value);
+				kl.Add(CnvDisDateToStrDate(nvl(xn.Attributes["ОтчетДата"])));
 				kl.Add(xn.Attributes["Основание"].Value);
 				kf.addLine(kl);
 			}

@@ -360,9 +360,9 @@ namespace CnvSolsavanXml
                         
                             if (j == 0)
                             {
-                                line1.Add(CnvDisDateToStrDate(nvl(dat1,"")));
-                                line1.Add(nvl(dat1,""));
-                                line1.Add(nvl(dat1,""));
+                                line1.Add(CnvDisDateToStrDate(nvl(dat1,"ДатаНаступленияОснования")));
+                                line1.Add(nvl(dat1,"КодОснования"));
+                                line1.Add(nvl(dat1,"Примечания"));
                                 
                                 line1.Add(nvl(dat.ChildNodes[i], "АкцииАффЛица"));
                                 line1.Add(nvl(dat.ChildNodes[i], "АкцииКО"));
@@ -379,9 +379,9 @@ namespace CnvSolsavanXml
                                 {
                                     line2.Add("");
                                 }
-                                line2.Add(CnvDisDateToStrDate(nvl(dat1,"")));
-                                line2.Add(nvl(dat1,""));
-                                line2.Add(nvl(dat1,""));
+                                line2.Add(CnvDisDateToStrDate(nvl(dat1,"ДатаНаступленияОснования")));
+                                line2.Add(nvl(dat1,"КодОснования"));
+                                line2.Add(nvl(dat1,"Примечания"));
                                 line2.Add("");
                                 line2.Add("");
                                 line2.Add("1");
@@ -406,7 +406,7 @@ namespace CnvSolsavanXml
             
             if (n1 == 52)
             {
-                string sPr = nvl(dat, "");
+                string sPr = nvl(dat, "СуммарныйПроцент");
                 
                 for (int i = 0; i < dat.ChildNodes.Count; i++)
                 {
@@ -428,7 +428,7 @@ namespace CnvSolsavanXml
                         
                             if (j == 0)
                             {
-                                line1.Add(nvl(dat1,""));
+                                line1.Add(nvl(dat1,"КодОснованияГруппа"));
                                 line1.Add(sPr);
                                 line1.Add("1");
                                 line1.Add("1");
@@ -442,7 +442,7 @@ namespace CnvSolsavanXml
                                 {
                                     line2.Add("");
                                 }
-                                line2.Add(nvl(dat1,""));
+                                line2.Add(nvl(dat1,"КодОснованияГруппа"));
                                 line2.Add("");
                                 line2.Add("1");
                                 line2.Add("0");
@@ -469,7 +469,7 @@ namespace CnvSolsavanXml
             
             if (rootElem != null)
             {
-                reptype = nvl(rootElem, "");
+                reptype = nvl(rootElem, "ВидОтчета");
                 
                 period = "нерегулярная";
             }

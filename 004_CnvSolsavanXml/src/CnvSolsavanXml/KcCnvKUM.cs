@@ -393,7 +393,7 @@ namespace CnvSolsavanXml {
         SolsavanLine fstr4 = new SolsavanLine();
         fstr4.Add("4");
         fstr4.Add("Проведение оценки выполнения требований к обеспечению защиты информации при осуществлении переводов денежных средств");
-          if (nvl(str4, "") == "С") {
+          if (nvl(str4, "КодС") == "С") {
             fstr4.Add("0");
           } else {
             fstr4.Add("1");
@@ -414,13 +414,13 @@ namespace CnvSolsavanXml {
         private void make_rkw() {
             SolsavanForm rrkw = rep.getForm("REKW");
             XmlNode oedat = xml.GetElementsByTagName("Данные3202")[0];
-            rrkw.replaceParamValueByAttr("BNK_NAME", nvl(oedat, ""));
-            rrkw.replaceParamValueByAttr("BNK_SNAME", nvl(oedat, ""));
-            rrkw.replaceParamValueByAttr("BNK_OKPO", nvl(oedat, ""));
-            rrkw.replaceParamValueByAttr("BNK_ADRJ", nvl(oedat, ""));
-            rrkw.replaceParamValueByAttr("BNK_ADRF", nvl(oedat, ""));
-            string BNK_REGN = nvl(oedat, "");
-            string BNK_VID_ORG = nvl(oedat, "");
+            rrkw.replaceParamValueByAttr("BNK_NAME", nvl(oedat, "НаимОтчОпер"));
+            rrkw.replaceParamValueByAttr("BNK_SNAME", nvl(oedat, "НаимОтчОпер"));
+            rrkw.replaceParamValueByAttr("BNK_OKPO", nvl(oedat, "КодОКПО"));
+            rrkw.replaceParamValueByAttr("BNK_ADRJ", nvl(oedat, "ПочтАдрес"));
+            rrkw.replaceParamValueByAttr("BNK_ADRF", nvl(oedat, "ПочтАдрес"));
+            string BNK_REGN = nvl(oedat, "КодОпер");
+            string BNK_VID_ORG = nvl(oedat, "ТипОтчОпер");
             rrkw.replaceParamValueByAttr("BNK_VID_ORG", BNK_VID_ORG);
             if (BNK_VID_ORG == "1") {
                 rep.set_bnkRegn(BNK_REGN);

@@ -152,16 +152,15 @@ namespace CnvSolsavanXml
                 if (data025 == null) return;
                 if (data025.ChildNodes.Count == 0) return;
 
-                foreach (XmlNode data in data025["Раздел1и2"])
+                foreach (string solsavanFormType in f025Names)
                 {
-                    foreach (string solsavanFormType in f025Names)
+                    SolsavanForm solsavanForm = new SolsavanForm(solsavanFormType);
+                    foreach (XmlNode data in data025["Раздел1и2"])
                     {
-                        SolsavanForm solsavanForm = new SolsavanForm(solsavanFormType);
-
                         if (solsavanFormType == "SVR")
                             add_SVR(solsavanForm, data);
-                        rep.AddForm(solsavanForm);
                     }
+                    rep.AddForm(solsavanForm);
                 }
                 formokud = "0409025";
             }
@@ -177,7 +176,7 @@ namespace CnvSolsavanXml
         private void add_SVR(SolsavanForm dat025, XmlNode dd)
         {
 
-            line_ap = new SolsavanLine(dd.ChildNodes.Count.ToString(), nvl(dd, ""), nvl(dd, ""), CnvDisDateToStrDate(nvl(dd, "")));
+            line_ap = new SolsavanLine(dd.ChildNodes.Count.ToString(), nvl(dd, "ПризПринРеш"), nvl(dd, "НомПрот"), CnvDisDateToStrDate(nvl(dd, "ДатаПрот")));
 
             string[] rez = new string[] { "ОбщКолГол", "КолГолОблАкц", "КолГолПрогАкц" };
             for (int j = 0; j < rez.Length; j++)
@@ -192,6 +191,7 @@ namespace CnvSolsavanXml
             line_ap.Add("1");
             line_ap.Add("1");
             line_ap.Add(string.Empty);
+            dat025.addLine(line_ap);
             for (int j = 0; j < dd.ChildNodes.Count; j++)
             {
                 line_ap = new SolsavanLine();
@@ -203,7 +203,7 @@ namespace CnvSolsavanXml
                 string[] s = new string[] { "ПорНомАкц", "ТипКодАкц", "ТипАкц", "ПолнНаимАкц", "", "КодСтраны", "МестоНахожд", "Адрес", "КодДок", "НомДок", "РеквДок", "КолГолПринАкц" };
                 string[] sa = new string[] { "ОГРН", "РегНом", "КодСВИФТ", "КодНерезидент", "ИНН", "КодНерезидент", "ОГРНИП" };
                 for (int i = 0; i < s.Length; i++)
-                    line_ap.Add(i == 4 ? sa[Convert.ToInt32(nvl(dt, "")) - 1] : s[i]);
+                    line_ap.Add(nvl(dt, i == 4 ? sa[Convert.ToInt32(nvl(dt, "ТипАкц")) - 1] : s[i]));
 
                 line_ap.Add("U");
                 line_ap.Add("1");
@@ -212,7 +212,6 @@ namespace CnvSolsavanXml
 
                 dat025.addLine(line_ap);
             }
-            dat025.addLine(line_ap);
         } 
         /// <summary>
         /// для добавления пустых строк в solsavan файл
@@ -236,7 +235,7 @@ namespace CnvSolsavanXml
             dat025 = new SolsavanForm("SVR");
             foreach (XmlNode DataRZ in DataF)
             {
-                line_ap = new SolsavanLine(DataRZ.ChildNodes.Count.ToString(), nvl(DataRZ, ""), nvl(DataRZ, ""), CnvDisDateToStrDate(nvl(DataRZ, "")));
+                line_ap = new SolsavanLine(DataRZ.ChildNodes.Count.ToString(), nvl(DataRZ, "ПризПринРеш"), nvl(DataRZ, "НомПрот"), CnvDisDateToStrDate(nvl(DataRZ, "ДатаПрот")));
 
                 string[] s1 = new string[] { "ОбщКолГол", "КолГолОблАкц", "КолГолПрогАкц" };
                 for (int j = 0; j < s1.Length; j++)
@@ -267,7 +266,7 @@ namespace CnvSolsavanXml
                     string[] sa = new string[] { "ОГРН", "РегНом", "КодСВИФТ", "КодНерезидент", "ИНН", "КодНерезидент", "ОГРНИП" };
                     for (int i = 0; i < s.Length; i++)
                     {
-                        line_ap.Add(i == 4 ? sa[Convert.ToInt32(nvl(dt, "")) - 1] : s[i]);
+                        line_ap.Add(i == 4 ? sa[Convert.ToInt32(nvl(dt, "ТипАкц")) - 1] : s[i]);
                     }
                     line_ap.Add("U");
                     line_ap.Add("1");
