@@ -141,6 +141,7 @@ namespace CnvSolsavanXml
         {
             //сохраняем отчет в файл
             StreamWriter sw = new StreamWriter(outPath, true, Encoding.GetEncoding(866));
+            sw.NewLine = "\r\n";
             // заголовок
             sw.WriteLine(rep.outHeader7504());
             // отчет REKW

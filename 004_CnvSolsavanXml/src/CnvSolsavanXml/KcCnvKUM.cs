@@ -191,8 +191,8 @@ namespace CnvSolsavanXml {
                     if (getFieldComma(s, 0) == "3") 
                         str13.SetAttribute("ПокRps", getFieldComma(s, 1));
                 }
-                RemoveIfEmptyXmlElement(dan, "Строки1-3");
             }
+            RemoveIfEmptyXmlElement(dan, "Строки1-3");
 
             //Строка4
             n = seekFormLine("F202_4");
