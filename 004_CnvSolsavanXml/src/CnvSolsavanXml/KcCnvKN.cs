@@ -52,7 +52,7 @@ namespace CnvSolsavanXml
                         sostav = r.GetAttribute("СОСТАВСПИСКА");
                         naprav = r.GetAttribute("КодНаправленияСписка") ?? "";
                     }
-                    else if (r.NodeType == XmlNodeType.Element && r.Name == "Удостоверено" && rekw != null)
+                    else if (r.NodeType == XmlNodeType.Element && r.Name == "Удостоверено")
                     {
                         rekw.replaceParamValueByAttr("BNK_RUK_FAM", r.GetAttribute("ФамилияУдосСогл"));
                         rekw.replaceParamValueByAttr("BNK_RUK_IM", r.GetAttribute("ИмяУдосСогл"));

@@ -694,7 +694,7 @@ namespace CnvSolsavanXml
         string codeSuffix()
         {
             string c = PrgPubl.CurrentSolsavanCode ?? "";
-            return c.Length > 2 ? c.Substring(1, 2).Trim() : c.Trim();
+            return c.PadRight(3).Substring(1, 2).Trim();
         }
 
         /// <summary>Имя первой формы, начинающейся с prefix</summary>

@@ -24,12 +24,12 @@ namespace CnvSolsavanXml
             return KcConverter.CnvDisDateToStrDate(s);
         }
 
-        // рубли -> тысячи рублей
+        // тысячи рублей (XML) -> рубли (отчет)
         public static string Div1000(string s)
         {
             decimal d;
             if (!decimal.TryParse(s, NumberStyles.Number, CultureInfo.InvariantCulture, out d)) return s ?? "";
-            return (d / 1000).ToString(CultureInfo.InvariantCulture);
+            return (d * 1000).ToString("0.############", CultureInfo.InvariantCulture);
         }
 
         // почтовый индекс - первые 6 цифр адреса до запятой
