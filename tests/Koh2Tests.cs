@@ -37,12 +37,7 @@ namespace CnvSolsavan.Tests
         /// <summary>Отчет SOLSAVAN, который KxConverter.Conv вернул для XML (вывод в CP866, прочитанной как 1251)</summary>
         private static string Conv(string xml)
         {
-            string[] o;
-            int n;
-            string ret;
-            KxConverter.Conv(AppDomain.CurrentDomain.BaseDirectory, new[] { xml }, 1, out o, out n, out ret, "");
-            Assert.True(ret.Contains("<Code>0</Code>"), ret);
-            return Encoding.GetEncoding(866).GetString(Encoding.GetEncoding(1251).GetBytes(o[0]));
+            return Encoding.GetEncoding(866).GetString(Encoding.GetEncoding(1251).GetBytes(KxRun.Conv(xml)));
         }
 
         private static string[] Form(string rep, string name)

@@ -4,6 +4,7 @@ using System.Text;
 using System.Xml.Linq;
 using CnvSolsavanXml;
 using Xunit;
+using static CnvSolsavan.Tests.KxRun;
 
 namespace CnvSolsavan.Tests
 {
@@ -25,13 +26,6 @@ namespace CnvSolsavan.Tests
             for (int i = 0; i < forms.Length; i += 2)
                 sb.Append("BEGIN_FORM " + forms[i] + " FULL\n" + Quote(forms[i + 1]) + "END_FORM " + forms[i] + " 0\n");
             return sb.Append("END_REPORT 0\n").ToString().Replace("\n", "\r\n");
-        }
-
-        private static string Conv(string input)
-        {
-            KxConverter.Conv(AppDomain.CurrentDomain.BaseDirectory, new[] { input }, 1, out string[] o, out int n, out string ret, "");
-            Assert.Contains("<Code>0</Code>", ret);
-            return o[0];
         }
 
         // Файл CP866 читается программами как 1251; ответ пишется в 1251 и дает снова CP866

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Text;
 using CnvSolsavanXml;
 using Xunit;
+using static CnvSolsavan.Tests.KxRun;
 
 namespace CnvSolsavan.Tests
 {
@@ -23,13 +24,6 @@ namespace CnvSolsavan.Tests
         private static string Report(string code, string date, string kind, params string[] forms) =>
             "BEGIN_REPORT " + code + " " + date + " 05.03.2019 10:15 01.01.2019 1234/0000 Банк\n" + F("REKW", "BNK_REGN|1234", "BNK_SNAME|Банк") +
             F("SOD_" + code.Substring(1, 2), "|||Отчетность КО|" + kind + "|месячная") + string.Concat(forms) + "END_REPORT 0\n";
-
-        private static string Conv(string text)
-        {
-            KxConverter.Conv(AppDomain.CurrentDomain.BaseDirectory, new[] { text }, 1, out var outs, out _, out var ret, "");
-            Assert.True(ret.Contains("<Code>0</Code>"), ret);
-            return outs[0];
-        }
 
         private static Dictionary<string, List<string>> Forms(string text)
         {

@@ -4,6 +4,7 @@ using System.Text;
 using System.Xml.Linq;
 using CnvSolsavanXml;
 using Xunit;
+using static CnvSolsavan.Tests.KxRun;
 
 namespace CnvSolsavan.Tests
 {
@@ -22,13 +23,6 @@ namespace CnvSolsavan.Tests
                 sb.Append("BEGIN_FORM " + forms[i] + " FULL\n" + string.Concat(forms[i + 1].Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries)
                     .Select(r => "\"" + r.Replace("|", "\",\"") + "\"\n")) + "END_FORM " + forms[i] + " 0\n");
             return Win.GetString(Dos.GetBytes(sb.Append("END_REPORT 0\n").ToString().Replace("\n", "\r\n")));
-        }
-
-        private static string Conv(string input)
-        {
-            KxConverter.Conv(AppDomain.CurrentDomain.BaseDirectory, new[] { input }, 1, out string[] o, out int n, out string ret, "");
-            Assert.Contains("<Code>0</Code>", ret);
-            return o[0];
         }
 
         private static XElement ToXml(string code, params string[] forms) => XElement.Parse(Conv(Report(code, forms)));

@@ -1,0 +1,18 @@
+using System;
+using CnvSolsavanXml;
+using Xunit;
+
+namespace CnvSolsavan.Tests
+{
+    /// <summary>Вызов старого конвертера так, как его вызывают программы 001 и 006</summary>
+    internal static class KxRun
+    {
+        /// <summary>Один входной текст, результат с кодом 0; возвращает первый выходной текст</summary>
+        internal static string Conv(string input)
+        {
+            KxConverter.Conv(AppDomain.CurrentDomain.BaseDirectory, new[] { input }, 1, out string[] o, out int n, out string ret, "");
+            Assert.True(ret.Contains("<Code>0</Code>"), ret);
+            return o[0];
+        }
+    }
+}
