@@ -73,11 +73,14 @@ namespace CnvSolsavan.Tests
             string[] o = Conv(AsRead(Kqx(1, F602(1))), out _, "E");
             Assert.Equal(2, o.Length);
             Assert.Equal("12:00:01 E00123 Ошибка строки 2\r\n", o[1]);
+            // преобразование не удалось: нет и протокола
+            Assert.Empty(Conv(AsRead(Kqx(1, F602(1))).Replace("KQX", "ZZZ"), out _, "E"));
         }
 
         [Theory]
         [InlineData("BEGIN_REPORT ZZZ 01.04.2020 02.04.2020 10:00 31.12.2099 1481/0000 БАНК\r\nEND_REPORT 0\r\n", "ZZZ")]
         [InlineData("<?xml version=\"1.0\" encoding=\"windows-1251\"?><Ф0000000 xmlns=\"urn:x\"/>", "Ф0000000")]
+        [InlineData("<?xml version=\"1.0\" encoding=\"windows-1251\"?><MSAZ xmlns=\"urn:cbr-ru:repMSAZ:v1.0.4.5\"/>", "MSAZ")]
         public void Conv_UnknownReport_ReturnsErrorCode(string input, string code)
         {
             string[] o = Conv(input, out string ret);

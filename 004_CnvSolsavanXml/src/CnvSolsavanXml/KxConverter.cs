@@ -14,12 +14,12 @@ namespace CnvSolsavanXml
     /// </summary>
     public static class KxConverter
     {
-        // корень XML = код отчета
+        // корень XML = код отчета (только отчеты, класс которых переводит XML в SOLSAVAN)
         const string Roots = "Ф0409301=K4,Ф0409110=K7,ФUP1=KAJ,ФUP2=KCJ,Ф0409135=KAS,Ф0409610=KBE,Ф0409706=KCP,Ф0409713=KCT," +
-            "Ф0409121=KDS,Ф0409801=KEF,Ф0409159=KER,ФFO_BH=KGO,C103=KGP,C104=KHP,ФMSG1=KGU,ФMSG2=KMT,ФAFL=KHC,Ф0409170=KJL," +
-            "Ф0409127=KJR,Ф0415002=KLP,Ф0409024=KME,Ф0403021=KNT,Ф0409402=KOA,Ф800I=KOH,Ф0415003=KOP,Ф0409303=KPO,Ф0409602=KQX," +
-            "Ф0409501=KRJ,Ф0409410=KRX,Ф0409406=KTL,Ф0409714=KTP,Ф0409702=KTR,Ф0403232=KTT,Ф0403202=KUM,Ф0409111=KUR," +
-            "Ф0409125=KVD,MSAZ=KVM,MSPRIM=KWM,Ф0409025=KVP,Ф0409722=KXR,Ф0409202=GIH,Ф7504=KN,Ф0409401=KDD,ФBICSW=KGL,Ф0409257=KHM,Ф0409258=KXM";
+            "Ф0409121=KDS,Ф0409801=KEF,Ф0409159=KER,ФMSG1=KGU,ФAFL=KHC,Ф0409170=KJL," +
+            "Ф0409127=KJR,Ф0415002=KLP,Ф0409024=KME,Ф0409402=KOA,Ф800I=KOH,Ф0415003=KOP,Ф0409303=KPO,Ф0409602=KQX," +
+            "Ф0409501=KRJ,Ф0409410=KRX,Ф0409406=KTL,Ф0409714=KTP,Ф0409702=KTR,Ф0403232=KTT,Ф0403202=KUM," +
+            "Ф0409125=KVD,Ф0409025=KVP,Ф0409722=KXR,Ф0409202=GIH,Ф7504=KN,Ф0409401=KDD,ФBICSW=KGL,Ф0409257=KHM,Ф0409258=KXM";
         // код отчета = класс, который его обслуживает
         const string Aliases = "KOK=KVD,KXN=KJR,KUO=KVM,KXO=KWM";
 
@@ -79,8 +79,8 @@ namespace CnvSolsavanXml
                     msg = "Ошибка преобразования отчета " + rcode + ": " + e.Message;
                 }
             }
-            // протокол ошибок - последним выходным файлом
-            if (efs == "E") outl.Add(prot.ToString());
+            // протокол ошибок - последним выходным файлом, если преобразование дало файлы
+            if (efs == "E" && outl.Count > 0) outl.Add(prot.ToString());
             outputs = outl.ToArray();
             nOut = outputs.Length;
             XElement ret = new XElement("Result", new XElement("Code", code), new XElement("Message", msg));
