@@ -251,10 +251,6 @@ namespace CnvSolsavanXml {
                                             for (int j = 0; j < act_flds.Length; j++) {
                                                 string s = nvl(act, act_flds[j]);
 
-                                                if (act_flds[j] == "Номер_Строки") {
-                                                    s += "." + nvl(act, "Номер_Актива");
-                                                }
-
                                                 line.Add(s);
                                             }
 
