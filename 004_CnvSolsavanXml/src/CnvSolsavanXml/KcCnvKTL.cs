@@ -297,12 +297,12 @@ namespace CnvSolsavanXml
                     line.Add(nvl(zap, "БИК"));
                     try
                     {
-                        line.Add(nvl(zap, "СВИФТ").Substring(0, 7));
+                        line.Add(nvl(zap, "СВИФТ").Substring(0, 8));
                     }
                     catch { line.Add(nvl(zap, "СВИФТ")); }
                     try
                     {
-                        line.Add(nvl(zap, "СВИФТ").Substring(7, 3));
+                        line.Add(nvl(zap, "СВИФТ").Substring(8));
                     }
                     catch { line.Add(""); }
                     line.Add(nvl(zap, "КодСтрБНрзд"));
