@@ -103,11 +103,12 @@ namespace CnvSolsavan.Tests
         [Theory]
         [InlineData("0.1", 21)]
         [InlineData("2.0", 22)]
+        [InlineData("2.0", 0)]    // нет данных: только код непредставления в F713_02
         public void Kct_0409713_LayoutOfNamespace(string v, int cols)
         {
-            XElement xml = Check("KCT", "01.07.2020", "F713_01", v == "0.1" ? "1|ЛИЦ-1|||||L|1|1|" : "", "F713_02", "",
-                "F713_1", Row(cols, c => c == 17 || c == 18 ? "01.02.2020" : c + "a") + "\n" + Row(cols, c => c == 14 ? "" : c == 17 || c == 18 ? "03.02.2020" : c + "b"),
-                "F713_2", Row(25, c => c == 17 || c == 19 || c == 20 || c == 23 ? "04.02.2020" : c + "c"),
+            XElement xml = Check("KCT", "01.07.2020", "F713_01", v == "0.1" ? "1|ЛИЦ-1|||||L|1|1|" : "", "F713_02", cols == 0 ? "1" : "",
+                "F713_1", cols == 0 ? "" : Row(cols, c => c == 17 || c == 18 ? "01.02.2020" : c + "a") + "\n" + Row(cols, c => c == 14 ? "" : c == 17 || c == 18 ? "03.02.2020" : c + "b"),
+                "F713_2", cols == 0 ? "" : Row(25, c => c == 17 || c == 19 || c == 20 || c == 23 ? "04.02.2020" : c + "c"),
                 "SOD_CT", "0409713|0409713|urn:cbr-ru:rep0409713:v" + v + ".4.5|Отчетность КО|КО|полугодовая|SOLSAVAN|1.0|01.01.2020|2.0|01.02.2020|||N|");
             Assert.Equal("urn:cbr-ru:rep0409713:v" + v + ".4.5", xml.Name.NamespaceName);
         }

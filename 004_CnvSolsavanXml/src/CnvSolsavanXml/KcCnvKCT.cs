@@ -572,7 +572,21 @@ namespace CnvSolsavanXml
 
         XmlNode dat = xml.GetElementsByTagName("ДанныеОтчета")[0];
 
-        if (dat == null) return;
+        if (dat == null)
+
+        {
+
+          // нет данных: код непредставления в F713_02
+
+          SolsavanForm dat02 = new SolsavanForm("F713_02");
+
+          dat02.addLine(new SolsavanLine(nvl(xml.GetElementsByTagName("НетДанных")[0], "КодНепредставления")));
+
+          rep.AddForm(dat02);
+
+          return;
+
+        }
 
         if (dat.ChildNodes.Count == 0) return;
 
