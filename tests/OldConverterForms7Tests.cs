@@ -45,7 +45,8 @@ namespace CnvSolsavan.Tests
         }
 
         private const string Up1 = "1|Здание|1||1|ООО Ромашка|1027700000000||1000|1200|1100|31.12.2020|5.5|1||2|900\n" +
-                                   "2|Акции|9|иная сделка|4|Bank AG|DEUTDEFF|XXX|||500|30.06.2021||5|ежегодно||";
+                                   "2|Акции|9|иная сделка|4|Bank AG|DEUTDEFF|XXX|||500|30.06.2021||5|ежегодно||\n" +
+                                   "3|Облигации|9|иная сделка|4|Bank of China|BKCHCNBJ||||700|31.12.2021||5|ежегодно||";
 
         // ФUP1 общий для KAJ и KBJ: обратно отчет уходит классу своего кода
         [Fact]
@@ -58,7 +59,7 @@ namespace CnvSolsavan.Tests
         public void Kbj_UP1B_CompletedDeals()
         {
             string[] r = Up1.Split('\n');
-            Assert.StartsWith("BEGIN_REPORT KBJ ", RoundTrip("KBJ", "UP1B", r[0] + "|01.03.2020|7|1|01.02.2020|3\n" + r[1] + "|||||"));
+            Assert.StartsWith("BEGIN_REPORT KBJ ", RoundTrip("KBJ", "UP1B", r[0] + "|01.03.2020|7|1|01.02.2020|3\n" + r[1] + "|||||\n" + r[2] + "|||||"));
         }
 
         [Theory]

@@ -175,8 +175,8 @@ namespace CnvSolsavanXml
                 string[] sOko = { "УслИдентКод", "ОГРН", "РНКО", "НР", "СВИФТ", "ИНН" };
                 int iOko = KcConverter.str2int(nvl(x, sOko[0]));
                 string s = nvl(x, sOko[iOko] + "_КА");
-                l.Add(iOko == 4 ? s.Substring(0, 8) : s);
-                l.Add(iOko == 4 ? s.Substring(8, 3) : string.Empty);
+                l.Add(iOko == 4 && s.Length > 8 ? s.Substring(0, 8) : s);
+                l.Add(iOko == 4 && s.Length > 8 ? s.Substring(8, Math.Min(3, s.Length - 8)) : string.Empty);
                 l.Add(nvl(x, "СтоимостьБал"));
                 l.Add(nvl(x, "СтоимостьОцен"));
                 l.Add(nvl(x, "ЦенаСделки"));

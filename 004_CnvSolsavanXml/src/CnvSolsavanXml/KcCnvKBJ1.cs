@@ -176,8 +176,9 @@ namespace CnvSolsavanXml
                         l.Add("");
                         break;
                     case "4":
-                        l.Add(nvl(ip, "СВИФТ_КА").Substring(0, 8));
-                        l.Add(nvl(ip, "СВИФТ_КА").Substring(8, 3));
+                        string swift = nvl(ip, "СВИФТ_КА");
+                        l.Add(swift.Length > 8 ? swift.Substring(0, 8) : swift);
+                        l.Add(swift.Length > 8 ? swift.Substring(8, Math.Min(3, swift.Length - 8)) : "");
                         break;
                     case "5":
                         l.Add(nvl(ip, "ИНН_КА"));
