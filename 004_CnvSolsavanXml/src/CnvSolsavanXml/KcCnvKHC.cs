@@ -56,7 +56,7 @@ namespace CnvSolsavanXml
         {
             XmlElement datOtch = xml.DocumentElement;
             
-            for (int n = seekFormLine("SOD_JL"); n < SolsavanStrings.Length; n++)
+            for (int n = seekFormLine("SOD_HC"); n < SolsavanStrings.Length; n++)
             {
                 string sSod = "";
                 try
