@@ -372,15 +372,15 @@ namespace CnvSolsavanXml {
         XmlNode str13 = oedat["Строки1-3"];
         SolsavanLine fstr = new SolsavanLine();
         fstr.Add("1");
-        fstr.Add(nvl(str13.Attributes["ПокEV1ps"]));
+        fstr.Add(nvl(str13, "ПокEV1ps"));
         krepf13.addLine(fstr);
         fstr.Clear();
         fstr.Add("2");
-        fstr.Add(nvl(str13.Attributes["ПокEV2ps"]));
+        fstr.Add(nvl(str13, "ПокEV2ps"));
         krepf13.addLine(fstr);
         fstr.Clear();
         fstr.Add("3");
-        fstr.Add(nvl(str13.Attributes["ПокRps"]));
+        fstr.Add(nvl(str13, "ПокRps"));
         krepf13.addLine(fstr);
 
         rep.AddForm(krepf13);
@@ -399,8 +399,8 @@ namespace CnvSolsavanXml {
             fstr4.Add("1");
           }
 
-        fstr4.Add(nvl(str4.Attributes["КодОКПО4"]));
-        fstr4.Add(nvl(str4.Attributes["НаимОрг"]));
+        fstr4.Add(nvl(str4, "КодОКПО4"));
+        fstr4.Add(nvl(str4, "НаимОрг"));
         fstr4.Add("S");
         fstr4.Add("1");
         fstr4.Add("1");
