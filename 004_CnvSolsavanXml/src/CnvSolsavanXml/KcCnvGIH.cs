@@ -130,10 +130,13 @@ namespace CnvSolsavanXml
 
                     //17.05.2013
                     balsch = getFieldComma(kstr, 4);
-                    XmlElement xmlrSimvolRashod = xml.CreateElement("символ");
-                    xmlrNomerKO.AppendChild(xmlrSimvolRashod);
-                    xmlrSimvolRashod.SetAttribute("символ", balsch);
-                    xmlrSimvolRashod.SetAttribute("Сумма", getFieldComma(kstr, 5));
+                    if (balsch != "")
+                    {
+                        XmlElement xmlrSimvolRashod = xml.CreateElement("символ");
+                        xmlrNomerKO.AppendChild(xmlrSimvolRashod);
+                        xmlrSimvolRashod.SetAttribute("символ", balsch);
+                        xmlrSimvolRashod.SetAttribute("Сумма", getFieldComma(kstr, 5));
+                    }
                 }
                 ///17.07.2013 
                 if (getFieldComma(kstr, 6) == "4")
