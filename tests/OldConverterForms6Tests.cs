@@ -156,7 +156,12 @@ namespace CnvSolsavan.Tests
         [Fact]
         public void F402_RoundTrip()
         {
-            RoundTrip(Report("KOA", "01.03.2019", "", F("F402_FL", "5", "3")));
+            var report = Report("KOA", "01.03.2019", "", F("F402_FL", "5", "3"));
+            RoundTrip(report);
+            // запись раздела 1 в XML: СВИФТ из 8 знаков дает код банка и пустой код филиала
+            var xml = Conv(W.GetString(D.GetBytes(report.Replace("\n", "\r\n"))))
+                .Replace("<Запись />", "<Запись РегнКОФил=\"1234/1\" СВИФТ=\"DEUTDEFF\" КодСтрБНрзд=\"276\" />");
+            Assert.Equal(Forms(F("F402", "1" + B(8) + "|DEUTDEFF||276" + B(7)))["F402"], Forms(D.GetString(W.GetBytes(Conv(xml))))["F402"]);
         }
     }
 }

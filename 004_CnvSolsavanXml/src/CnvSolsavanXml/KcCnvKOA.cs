@@ -371,6 +371,7 @@ namespace CnvSolsavanXml
                           else
                           {
                              kl.Add(sr);
+                             sr="";
                           }
                         }
 
@@ -491,6 +492,7 @@ namespace CnvSolsavanXml
                         else
                         {
                             kl.Add(sr);
+                            sr = "";
                         }
                     }
 
