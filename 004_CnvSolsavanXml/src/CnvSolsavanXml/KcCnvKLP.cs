@@ -718,6 +718,7 @@ namespace CnvSolsavanXml
                         line.Add("1");
                         line.Add("0");
                         line.Add("1");
+                        bhldPif.addLine(line);
                         idx_428_1_n++;
                     }
                     if (nd_428_2_n != null && nd_428_2_n.Count > idx_428_2_n)
@@ -745,6 +746,7 @@ namespace CnvSolsavanXml
                         line.Add("1");
                         line.Add("0");
                         line.Add("1");
+                        bhldPif.addLine(line);
                         idx_428_2_n++;
                     }
                 }
