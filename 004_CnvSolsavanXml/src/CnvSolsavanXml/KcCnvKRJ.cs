@@ -178,6 +178,12 @@ namespace CnvSolsavanXml
                         {
                             bObrem = true;
                             kl.Obrem(xmlReader);
+                            // <Обременение .../> без закрывающего тега
+                            if (xmlReader.IsEmptyElement)
+                            {
+                                lstResult.Add(kl.ToString());
+                                kl = new SolsavanStrKRJ(31);
+                            }
                         }
                     }
                     else if (xmlReader.NodeType == XmlNodeType.EndElement)
@@ -186,6 +192,7 @@ namespace CnvSolsavanXml
                         {
                             if (!bObrem)
                                 lstResult.Add(kl.ToString());
+                            bObrem = false;
                             kl = new SolsavanStrKRJ(31);
                         }
                         else if (string.Compare(xmlReader.Name, "Обременение", StringComparison.InvariantCulture) == 0)
