@@ -187,12 +187,15 @@ namespace CnvSolsavan.Tests
             string[] f1 = Cnv7504Tests.Row(58, 0, "1", 1, "Y", 2, "1", 3, "1", 10, "Сидоров", 11, "Сидор", 12, "Сидорович", 17, "4500", 18, "123456",
                 19, "ОВД", 20, "01.02.2003", 23, "60.0000", 24, "600000000", 34, "600000", 35, "600000", 36, "600000000", 46, "770000000001", 47, "У", 56, "1", 57, "1").Split(','),
                 f2 = Cnv7504Tests.Row(58, 0, "2", 1, "Y", 2, "2", 3, "1", 4, "ООО Инвест", 5, "12300", 23, "40.0000", 24, "400000000", 28, "1", 35, "400000", 36, "400000000",
-                37, "40702810000000000001", 40, "044525225", 43, "1027700000002", 46, "7700000002", 47, "У", 56, "1", 57, "1").Split(',');
+                37, "40702810000000000001", 40, "044525225", 43, "1027700000002", 46, "7700000002", 47, "У", 56, "1", 57, "1").Split(','),
+                n1 = Cnv7504Tests.Row(21, 0, "1", 1, "1", 2, "1", 3, "Орлов", 4, "Олег", 5, "Олегович", 6, "4510", 7, "102030", 8, "ОВД 10 р-на",
+                9, "02.03.2004", 13, "643", 14, "г. Москва", 15, "10.0000", 16, "100000000").Split(',');
             string kn = "BEGIN_REPORT KN 01.07.2024 02.07.2024 10:15 31.12.2099 1234/0000 АО ТЕСТБАНК\n" +
                 "BEGIN_FORM REKW FULL\n\"BNK_REGN\",\"1234\"\n\"BNK_SNAME\",\"АО ТЕСТБАНК\"\nEND_FORM REKW 0\n" +
                 "BEGIN_FORM REKWN1 FULL\n\"ДАТА ПРИНЯТИЯ СПИСКА\",\"01.07.2024\"\nEND_FORM REKWN1 0\n" +
                 "BEGIN_FORM PERIOD_N FULL\n\"1\",\"1\"\nEND_FORM PERIOD_N 0\n" +
                 "BEGIN_FORM UCH_F2 FULL\n" + string.Join(",", f1) + "\n" + string.Join(",", f2) + "\nEND_FORM UCH_F2 0\n" +
+                "BEGIN_FORM UCH_NOMD FULL\n" + string.Join(",", n1) + "\nEND_FORM UCH_NOMD 0\n" +
                 "BEGIN_FORM SOD_N FULL\n\"0409504\",\"0409504\",\"urn:cbr-ru:rep7504:v1.4.4.5\",\"Отчетность КО\",\"1\",\"нерегулярная\",\"SOLSAVAN\"," +
                 "\"1.4.4.5\",\"01.01.2024\",\"1.0.0\",\"01.01.2024\",\"\",\"\",\"N\",\"\"\nEND_FORM SOD_N 0\nEND_REPORT 0\n";
             string input = Cnv7504Tests.WriteFile(kn), output = Path.ChangeExtension(input, ".xml");
@@ -213,6 +216,8 @@ namespace CnvSolsavan.Tests
                     Assert.True(num || orig[i] == got[i], "поле " + i + ": " + orig[i] + " <> " + got[i]);
                 }
             }
+            // паспорт владельца у номинального держателя: серия, номер и кем выдан - как были
+            Assert.Equal(n1.Take(16).Select(s => s.Trim('"')), Rows(File.ReadAllText(output, Win), "UCH_NOMD", out _).Single().Take(16));
         }
     }
 }

@@ -265,9 +265,9 @@ namespace CnvSolsavanXml
         {
             if (xmlReader.IsStartElement("Паспорт"))
             {
-                Fields[006] = xmlReader.GetAttribute("СерияП").Replace("0", "");
-                Fields[007] = xmlReader.GetAttribute("НомерП").Replace("0", "");
-                Fields[008] = xmlReader.GetAttribute("ВыданП").Replace("0", "");
+                Fields[006] = xmlReader.GetAttribute("СерияП") == "0" ? "" : xmlReader.GetAttribute("СерияП");
+                Fields[007] = xmlReader.GetAttribute("НомерП") == "0" ? "" : xmlReader.GetAttribute("НомерП");
+                Fields[008] = xmlReader.GetAttribute("ВыданП") == "0" ? "" : xmlReader.GetAttribute("ВыданП");
                 Fields[009] = CnvDisDateToStrDate(xmlReader.GetAttribute("ДатаВыдачиП"));
             }
         }
@@ -282,7 +282,7 @@ namespace CnvSolsavanXml
             {
                 Fields[002] = "2";
                 Fields[010] = xmlReader.GetAttribute("НаимЮЛ");
-                Fields[011] = xmlReader.GetAttribute("ОГРНЮЛ").Replace("0", "");
+                Fields[011] = xmlReader.GetAttribute("ОГРНЮЛ") == "0" ? "" : xmlReader.GetAttribute("ОГРНЮЛ");
                 if (Fields[011] != String.Empty) //КликоКонвМес#937
                 {
                     Fields[013] = "RUS";
