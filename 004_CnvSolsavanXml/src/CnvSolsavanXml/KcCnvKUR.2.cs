@@ -2109,7 +2109,7 @@ namespace CnvSolsavanXml
                     ss = getFieldComma(s, 1);
                     int i1 = ss.IndexOf("-") + 1;
                     AppendAttribute_2(elt16, "НомерФайла", ss.Substring(0, i1 - 1));
-                    AppendAttribute_2(elt16, "ИмяФайла", getFieldComma(s, 1));
+                    AppendAttribute_2(elt16, "ИмяФайла", ss.Substring(i1));
                     elt8.AppendChild(elt16);
                 }
 
