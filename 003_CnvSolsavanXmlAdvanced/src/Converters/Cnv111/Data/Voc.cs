@@ -16,7 +16,7 @@ namespace CnvSolsavanXmlAdvanced.Converters.Cnv111.Data
         };
 
         // Значимые риски (строки 1-7), иные значимые риски кодируются с 8
-        internal static Dictionary<string, string> risks = new Dictionary<string, string>
+        internal static DictionaryWithDefault<string, string> risks = new DictionaryWithDefault<string, string>("иной значимый риск")
         {
             { "1", "кредитный риск" },
             { "2", "кредитный риск контрагента" },
