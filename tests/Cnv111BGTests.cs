@@ -123,16 +123,20 @@ namespace CnvSolsavan.Tests
             Assert.Contains("ошибок не выявлено", File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Logs", "CnvLog_" + inputName + ".txt")));
         }
 
-        [Fact]
-        public void Kht_ToXml_PassesSchema_AndBackToSameRows()
+        // Без форм раздела 2 в XML нет Раздел2, наименование иного риска (из ПР2.2) возвращается пустым
+        [Theory]
+        [InlineData("kht_rt", false)]
+        [InlineData("kht_rt_nor2", true)]
+        public void Kht_ToXml_PassesSchema_AndBackToSameRows(string name, bool withoutSection2)
         {
-            var xmlPath = Convert(Dir("rt"), "kht_rt", Solsavan(Report(Forms)), "kht_rt.xml");
-            AssertConvertedWithoutErrors("kht_rt");
+            var input = Forms.Where(x => !withoutSection2 || !x.Key.StartsWith("R2_")).ToList();
+            var xmlPath = Convert(Dir("rt"), name, Solsavan(Report(input)), name + ".xml");
+            AssertConvertedWithoutErrors(name);
             var data = XDocument.Load(xmlPath).Root.Element(Ns + "ДанныеVPODKBG");
             Assert.Equal(new[] { "1", "10.1" }, data.Descendants(Ns + "ПояснРиск").Descendants(Ns + "КодРиска").Select(x => x.Value));
             Assert.Equal("2024-03-10", (string)data.Descendants(Ns + "Полож").Single().Attribute("Дата"));
 
-            var back = Convert(Dir("rt"), "kht_rt_back.xml", File.ReadAllBytes(xmlPath), "kht_rt_back.txt");
+            var back = Convert(Dir("rt"), name + "_back.xml", File.ReadAllBytes(xmlPath), name + "_back.txt");
             var forms = new Dictionary<string, List<string>>();
             var rows = new List<string>();
             foreach (var line in File.ReadAllText(back, Encoding.GetEncoding(866)).Split(new[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries))
@@ -140,9 +144,9 @@ namespace CnvSolsavan.Tests
                 if (line.StartsWith("BEGIN_FORM ")) forms[line.Split(' ')[1]] = rows = new List<string>();
                 else if (line.StartsWith("\"")) rows.Add(line);
             }
-            foreach (var form in Forms)
+            foreach (var form in input)
             {
-                Assert.Equal(form.Value.Select(r => "\"" + string.Join("\",\"", r) + "\""), forms[form.Key]);
+                Assert.Equal(form.Value.Select(r => "\"" + string.Join("\",\"", r.Select(c => withoutSection2 && c == "риск репутации" ? "" : c)) + "\""), forms[form.Key]);
             }
         }
 

@@ -22,7 +22,7 @@ namespace CnvSolsavanXmlAdvanced.Converters.Cnv111BG.FormWriter
 
 				foreach (var rowCode in CodesForSquareFormList.codesByForms[formName])
 				{
-					var data = ConverterReverse.Data?.Element(ConverterReverse.Ns + "Раздел2").Element(ConverterReverse.Ns + firstNumbers)?.Elements()
+					var data = ConverterReverse.Data?.Element(ConverterReverse.Ns + "Раздел2")?.Element(ConverterReverse.Ns + firstNumbers)?.Elements()
 						.FirstOrDefault(x => x.GetAttrValue("НомСтроки") == rowCode);
 
 					if (data != null)

@@ -12,7 +12,7 @@ namespace CnvSolsavanXmlAdvanced.Converters.Cnv111BG.FormWriter.Part2
         {
             if ( participantNumber == "" ) return "";
 
-            XElement participant = ConverterReverse.Data.Element( ConverterReverse.Ns + "Раздел2" ).Element( ConverterReverse.Ns + "ПР2.1" ).Elements()
+            XElement participant = ConverterReverse.Data.Element( ConverterReverse.Ns + "Раздел2" )?.Element( ConverterReverse.Ns + "ПР2.1" )?.Elements()
               .FirstOrDefault( x => x.Name.LocalName == "Участники" && x.GetAttrValue( "NппУч" ) == participantNumber );
             if ( participant == null ) return null;
 

@@ -12,7 +12,7 @@ namespace CnvSolsavanXmlAdvanced.Converters.Cnv111BG.FormWriter.Part2
         {
             if ( riskCode == "" ) return "";
 
-            XElement risk = ConverterReverse.Data.Element( ConverterReverse.Ns + "Раздел2" ).Element( ConverterReverse.Ns + "ПР2.2" ).Elements()
+            XElement risk = ConverterReverse.Data.Element( ConverterReverse.Ns + "Раздел2" )?.Element( ConverterReverse.Ns + "ПР2.2" )?.Elements()
               .FirstOrDefault( x => x.GetAttrValue( "КодРиска" ) == riskCode );
             if ( risk == null ) return null;
 
