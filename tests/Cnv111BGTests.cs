@@ -158,11 +158,20 @@ namespace CnvSolsavan.Tests
             Directory.CreateDirectory(Path.Combine(dir, "Documents"));
             File.WriteAllText(Path.Combine(dir, "Documents", "1-polozh.pdf"), "pdf");
             File.WriteAllText(Path.Combine(dir, "Documents", "Заголовок.xml"), "<a/>");
-            Convert(dir, "kht_zip", Solsavan(Report(Forms.Where(x => x.Key == "KHT_OP"))), "kht_zip.xml");
+            // Архив прошлого запуска в той же папке заменяется новым
+            using (var old = ZipFile.Open(Path.Combine(dir, "kht_zip.zip"), ZipArchiveMode.Create))
+            {
+                old.CreateEntry("OES.xml");
+            }
+            var xmlPath = Convert(dir, "kht_zip", Solsavan(Report(Forms.Where(x => x.Key == "KHT_OP"))), "kht_zip.xml");
             AssertConvertedWithoutErrors("kht_zip");
             using (var zip = ZipFile.OpenRead(Path.Combine(dir, "kht_zip.zip")))
             {
                 Assert.Equal(new[] { "OES.xml", "polozh.pdf" }, zip.Entries.Select(x => x.FullName).OrderBy(x => x, StringComparer.Ordinal));
+                using (var oes = new StreamReader(zip.GetEntry("OES.xml").Open(), Encoding.GetEncoding(1251)))
+                {
+                    Assert.Equal(File.ReadAllText(xmlPath, Encoding.GetEncoding(1251)), oes.ReadToEnd());
+                }
             }
         }
 
