@@ -92,8 +92,12 @@ namespace CnvSolsavan.Tests
             // Данные114 без Р2 и Р3
             var xml = File.ReadAllText(Convert("klt_str", Solsavan(Klt("BEGIN_FORM F114_R1 FULL\n\"1\",\"100\"\nEND_FORM F114_R1 0\n")), ".xml"), Encoding.GetEncoding(1251));
             string retXml;
-            Assert.Contains("BEGIN_FORM F114_R1 FULL" + Environment.NewLine + "\"1\",\"100\"", new Converter().ReverseConverter(xml, out retXml));
+            var report = new Converter().ReverseConverter(xml, out retXml);
+            Assert.Contains("BEGIN_FORM F114_R1 FULL\r\n\"1\",\"100\"", report);
             Assert.Equal("0", XDocument.Parse(retXml).Root.Element("Code").Value);
+            // Сохраненный отчет (строки через CRLF) конвертируется снова
+            var again = Convert("klt_str_again", Encoding.GetEncoding(1251).GetBytes(report), ".xml");
+            Assert.Equal("100", (string)XDocument.Load(again).Root.Descendants(Ns + "Р1").Elements().Single().Attribute("Знач"));
             new Converter().ReverseConverter("<Ф0409114", out retXml);
             Assert.Equal("-2", XDocument.Parse(retXml).Root.Element("Code").Value);
             new Converter().ReverseConverter("<Ф0409999 xmlns=\"urn:cbr-ru:rep0409999:v1.0\"/>", out retXml);

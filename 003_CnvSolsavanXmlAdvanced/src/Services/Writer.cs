@@ -72,7 +72,7 @@ namespace CnvSolsavanXmlAdvanced.Services
 
             internal override void WriteLine(string line)
             {
-                this.SolsavanReport.AppendLine(base.EncodingWin2Dos(line));
+                this.SolsavanReport.Append(base.EncodingWin2Dos(line)).Append("\r\n");
             }
         }
     }
