@@ -12,7 +12,7 @@ namespace CnvSolsavanXML7504
         //E:ST14 Код 14 Таблицы 'Территориальные банки данных' не может быть пустым
         public KnProt(string str)
         {
-            var ms = str.Split(new[] { ':' }, StringSplitOptions.RemoveEmptyEntries);
+            var ms = str.Split(new[] { ':' }, 2, StringSplitOptions.RemoveEmptyEntries);
             var stmp = ms[1];
             ms = stmp.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
             Status = ms[0].Substring(0, 1);
