@@ -4,11 +4,11 @@ using System.IO;
 
 namespace Microsoft.VisualBasic.FileIO
 {
-    internal enum UIOption { OnlyErrorDialogs = 2 }
+    internal enum UIOption { OnlyErrorDialogs }
 
-    internal enum RecycleOption { DeletePermanently = 2 }
+    internal enum RecycleOption { DeletePermanently }
 
-    internal enum UICancelOption { DoNothing = 2 }
+    internal enum UICancelOption { DoNothing }
 
     internal static class FileSystem
     {
