@@ -607,13 +607,14 @@ namespace CnvSolsavanXml
                                 }
                             }
                         }
-                        if (nd_428_2.Count > 0 && !pr428)
+                        if (nd_428_2.Count > 0)
                         {
                             foreach (XmlNode nd_2 in nd_428_2)
                             {
                                 if (nd_2.Attributes["ПорНомФонда"].Value == nd.Attributes["ПорНомФонда"].Value)
                                 {
                                     nd_428_2_n = nd_2.ChildNodes;
+                                    if (pr428) break;
                                     line.Add(nd_428_2_n[idx_428_2_n].Attributes["ПорНомОрг"].Value);
                                     if (nd_428_2_n[idx_428_2_n].Attributes["УдВесАкцийПИФ"] != null) line.Add(nd_428_2_n[idx_428_2_n].Attributes["УдВесАкцийПИФ"].Value);
                                     else line.Add("");
@@ -695,7 +696,7 @@ namespace CnvSolsavanXml
                         line.Add("1");
                         bhldPif.addLine(line);
                     }
-                    if (nd_428_1_n != null && nd_428_1_n.Count > idx_428_1_n)
+                    while (nd_428_1_n != null && nd_428_1_n.Count > idx_428_1_n)
                     {
                         SolsavanLine line = new SolsavanLine();
                         line.Add("");
@@ -721,7 +722,7 @@ namespace CnvSolsavanXml
                         bhldPif.addLine(line);
                         idx_428_1_n++;
                     }
-                    if (nd_428_2_n != null && nd_428_2_n.Count > idx_428_2_n)
+                    while (nd_428_2_n != null && nd_428_2_n.Count > idx_428_2_n)
                     {
                         SolsavanLine line = new SolsavanLine();
                         line.Add("");
