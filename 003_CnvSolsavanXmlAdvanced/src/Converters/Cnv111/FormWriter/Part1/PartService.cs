@@ -60,7 +60,7 @@ namespace CnvSolsavanXmlAdvanced.Converters.Cnv111.FormWriter.Part1
             }
             else
             {
-                solsavanData[4] = Data.Voc.vo19Department.GetValue(solsavanData[3]);
+                solsavanData[3 + addingSpace] = Data.Voc.vo19Department.GetValue(solsavanData[2 + addingSpace]);
             }
 
             return solsavanData;

@@ -54,7 +54,7 @@ namespace CnvSolsavanXmlAdvanced.Converters.Cnv111.FormWriter.Part1
                 });
 
             var inters = this.blockCreator.ConcatAndFillBlocks(
-                this.blockCreator.CreateNestedBlock(questionWidthVo19.Elements().Where(x => x.Name.LocalName.StartsWith("во")).FirstOrDefault(), new BlockCreationInfo(this.vo19date, 2 + addingSpace), new BlockCreationInfo(this.vo19dateDepartment, 3), x => x == "Дата"),
+                this.blockCreator.CreateNestedBlock(questionWidthVo19.Elements().Where(x => x.Name.LocalName.StartsWith("во")).FirstOrDefault(), new BlockCreationInfo(this.vo19date, 2 + addingSpace), new BlockCreationInfo(this.vo19dateDepartment, 3, SolsavanAttributeInfo.Build.NumberSolsavanPos(0, 2)), x => x == "Дата"),
                 this.blockCreator.CreateBlock(questionWidthVo19, new BlockCreationInfo(this.docAttrs, 6), x => x == "Документ"));
 
             for (int i = 0; inters.Count > 0 && i < inters[0].Count; i++)
@@ -63,7 +63,7 @@ namespace CnvSolsavanXmlAdvanced.Converters.Cnv111.FormWriter.Part1
                 {
                             new string[] { insertingBlockInfo.QNumber },
                         new string[3 + insertingBlockInfo.BetweenQuestionAndSouce],
-                        this.partService.InsertDepVo19(inters[0][i]),
+                        this.partService.InsertDepVo19(inters[0][i], addingSpace),
                         new string[insertingBlockInfo.BetweenSourceAndEnd],
                         new string[] { StringCutter.Cut(ref comment) },
                         inters[1][i],
