@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using CnvSolsavanXml;
 using Xunit;
 
@@ -14,5 +15,10 @@ namespace CnvSolsavan.Tests
             Assert.True(ret.Contains("<Code>0</Code>"), ret);
             return o[0];
         }
+
+        /// <summary>Строки формы отчета (CRLF): поля через "|", без кавычек</summary>
+        internal static string[] Rows(string report, string form) => report.Split(new[] { "\r\n" }, StringSplitOptions.None)
+            .SkipWhile(l => l != "BEGIN_FORM " + form + " FULL").Skip(1).TakeWhile(l => !l.StartsWith("END_FORM"))
+            .Select(l => l.Substring(1, l.Length - 2).Replace("\",\"", "|")).ToArray();
     }
 }

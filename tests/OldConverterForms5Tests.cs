@@ -36,10 +36,6 @@ namespace CnvSolsavan.Tests
             return Dos.GetString(Win.GetBytes(Conv(x)));
         }
 
-        private static string[] Rows(string report, string form) => report.Split(new[] { "\r\n" }, StringSplitOptions.None)
-            .SkipWhile(l => l != "BEGIN_FORM " + form + " FULL").Skip(1).TakeWhile(l => !l.StartsWith("END_FORM"))
-            .Select(l => l.Substring(1, l.Length - 2).Replace("\",\"", "|")).ToArray();
-
         // Строки данных возвращаются те же (строки типовой таблицы без значений, добавленные при обратном преобразовании, не считаются)
         private static XElement Check(string code, string date, params string[] forms)
         {

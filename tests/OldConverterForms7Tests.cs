@@ -37,9 +37,7 @@ namespace CnvSolsavan.Tests
             for (int i = 0; i < forms.Length; i += 2)
             {
                 if (forms[i].StartsWith("SOD_") || forms[i].StartsWith("OED_") || forms[i] == "F202_D") continue;   // F202_D уходит в REKW
-                string[] rows = back.Split(new[] { "\r\n" }, StringSplitOptions.None).SkipWhile(l => l != "BEGIN_FORM " + forms[i] + " FULL").Skip(1)
-                    .TakeWhile(l => !l.StartsWith("END_FORM")).Select(l => l.Substring(1, l.Length - 2).Replace("\",\"", "|")).ToArray();
-                Assert.Equal(forms[i + 1].Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries), rows);
+                Assert.Equal(forms[i + 1].Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries), Rows(back, forms[i]));
             }
             return back;
         }
