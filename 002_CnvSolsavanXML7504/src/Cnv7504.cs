@@ -567,7 +567,7 @@ namespace CnvSolsavanXML7504
                         //КодСтатусаОтношений		Код статуса отношений	904	
                         xmlWriter.WriteAttributeString("КодСтатусаОтношений", founder.NoResident.ULNOresident.KodStatOtn);
                         //ДатаИзмененияСтатусаОтношений		Дата изменения статуса отношений	293	 
-                        xmlWriter.WriteOptAttr("ДатаИзмененияСтатусаОтношений", Common.CnvStrDateToDisDate(founder.Resident.ULresident.DateIzmStatOtn));
+                        xmlWriter.WriteOptAttr("ДатаИзмененияСтатусаОтношений", Common.CnvStrDateToDisDate(founder.NoResident.ULNOresident.DateIzmStatOtn));
                         //ДокСтатусаОтношений		Док-т, перечисляющий статус отношений 	904 
                         xmlWriter.WriteOptAttr("ДокСтатусаОтношений", founder.NoResident.ULNOresident.DocStatOtn);
                         founder.NoResident.ULNOresident.FioAdresUL.ToXml(xmlWriter, "ФИОАдресЮЛ");
