@@ -1,3 +1,4 @@
+using System;
 using System.Xml;
 
 namespace CnvSolsavanXML7504
@@ -69,7 +70,11 @@ namespace CnvSolsavanXML7504
                     NasPunct = s[21]//НПЕИОК 
                 };
             }
-            catch { }
+            catch (IndexOutOfRangeException e)
+            {
+                if (Fio == null || Passport == null)
+                    throw new FormatException("Недостаточно полей в записи контролера", e);
+            }
         }
 
         public void ToXml(XmlWriter xmlWriter)
