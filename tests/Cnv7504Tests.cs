@@ -44,6 +44,7 @@ namespace CnvSolsavan.Tests
                     37, "40702810000000000001", 43, "1027700000002", 46, "7700000002", 47, "У") + "\n" +
                 Row(58, 0, "2", 37, "40702810000000000002", 47, "П") + "\n" +
                 "END_FORM UCH_F2 0\n" +
+                "BEGIN_FORM UCH_NOMD FULL\n" + Row(21, 0, "1", 1, "2", 2, "2", 10, "ООО Держатель", 11, "1027700000009", 13, "RUS") + "\nEND_FORM UCH_NOMD 0\n" +
                 "BEGIN_FORM KN_PROT FULL\n\"0002: W000303 Предупреждение: три\"\nEND_FORM KN_PROT 0\n" +
                 (withSod ? "BEGIN_FORM SOD_N FULL\n\"0409504\",\"0409504\",\"urn:cbr-ru:rep7504:v1.4.4.5\",\"Отчетность КО\",\"1\",\"нерегулярная\",\"SOLSAVAN\",\"1.4.4.5\",\"01.01.2024\",\"1.0.0\",\"01.01.2024\",\"\",\"\",\"N\",\"\"\nEND_FORM SOD_N 0\n" : "") +
                 "END_REPORT 0\n";
@@ -72,6 +73,7 @@ namespace CnvSolsavan.Tests
             Assert.Equal(new[] { "600000", "1000" }, founders[0].Descendants(Ns + "Акция").Select(a => (string)a.Attribute("КолАкций")));
             Assert.Equal(new[] { "40702810000000000001", "40702810000000000002" },
                 founders[1].Descendants(Ns + "СчетУчастника").Select(a => (string)a.Attribute("РасчСчет")));
+            Assert.Equal("1027700000009", (string)founders[1].Descendants(Ns + "ЮЛВладелец").Single().Attribute("ОГРНЮЛ"));
             Assert.Equal("1", (string)root.Element(Ns + "Данные7504").Element(Ns + "СписокУчУчр").Attribute("КолУчастниковД1"));
             XElement message = root.Element(Ns + "ПротоколКонтроля").Element(Ns + "Сообщение");
             Assert.Equal(new[] { "000303", "1", "W000303 Предупреждение: три" }, new[] { (string)message.Attribute("Код"), (string)message.Attribute("Статус"), message.Value });

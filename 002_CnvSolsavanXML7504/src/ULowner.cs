@@ -18,7 +18,7 @@ namespace CnvSolsavanXML7504
                 OGRNUL = s[11];
 
                 if (string.IsNullOrEmpty(OGRNUL)
-                    || s[13].Equals("RUS"))
+                    || !s[13].Equals("RUS"))
                 {
                     OGRNUL = "0";
                 }
