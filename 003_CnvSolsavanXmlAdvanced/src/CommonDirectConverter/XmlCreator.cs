@@ -27,7 +27,7 @@ namespace CnvSolsavanXmlAdvanced.CommonDirectConverter
 
             var element = new XElement(ConverterDirect.Ns + elementName);
 
-            if (solsavanData.Count >= solsavanAttributeInfo.NumberSolsavanPos.Max())
+            if (solsavanData.Count > solsavanAttributeInfo.NumberSolsavanPos.Max())
             {
                 for (var i = 0; i < solsavanAttributeInfo.NumberSolsavanPos.Length; i++)
                 {
