@@ -69,6 +69,9 @@ namespace CnvSolsavan.Tests
             var text = File.ReadAllText(back, Encoding.GetEncoding(866));
             Assert.DoesNotContain("\n", text.Replace("\r\n", "")); // строки через CRLF, как читает прямой конвертер
             Assert.Equal(F114Rows(Rows), F114Rows(text));
+            var noData = Convert("klt_ftx4", Solsavan(Klt(Rows + "BEGIN_FORM F114_FTX4 FULL\n\"2\",\"нет данных\",\"\",\"\",\"\"\nEND_FORM F114_FTX4 0\n")
+                .Replace("BEGIN_FORM FTX\nПояснение к отчету\nEND_FORM FTX 0\n", "")), ".xml");
+            Assert.Equal("нет данных", (string)XDocument.Load(noData).Root.Element(Ns + "Пояснение"));
         }
 
         [Fact]

@@ -35,7 +35,7 @@ namespace CnvSolsavanXmlAdvanced.Converters.BaseFormsDirect
                     ConverterDirect.XmlDocumentInfo.OutPutDocument.Root.Add(explaination);
                 }
             }
-            else
+            else if (explaination != null)
             {
                 explanation.Value = explanation.Value + " " + explaination.Value;
             }
