@@ -52,7 +52,7 @@ namespace CnvSolsavanXmlAdvanced.Converters.BaseFormsDirect
         private bool IsNewError()
         {
             string[] words = SolsavanData[0].Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-            return words?[0]?.IndexOf(':') != -1;
+            return words.Length > 0 && words[0].IndexOf(':') != -1;
         }
         private XElement CreateMessageElementAndMaxErrorState(string solsavanData)
         {
