@@ -220,7 +220,7 @@ namespace CnvSolsavanXmlAdvanced.Converters.Cnv111.FormWriter
                 firstDoc.GetAttrValuesLeft(docAttrs, 6, null, 254),
                 new string[] { "О", "1", rowNumber.ToString(), "" }
                 );
-            foreach (var element in question57.Elements().Skip(1))
+            foreach (var element in question57.Elements().Where(x => x.Name.LocalName == "Документ").Skip(1))
             {
                 Writer.WriteLineData(
                     new string[] { qNumber },
