@@ -130,6 +130,12 @@ namespace CnvSolsavanXmlAdvanced.Converters.Cnv111.FormWriter
                     blocks[1][j],
                     new[] { "Д", "1", "0", $"{this.rowNumber}" });
             }
+
+            this.partService.WriteCuttedSubstringsIfNeed(
+                ref this.explaination,
+                ref this.comment,
+                new InsertingBlockInfo(this.qNumber, this.rowNumber, 9, 1),
+                false);
         }
 
         private string[] GetDepartmentInfo(XElement voDepFirst)
