@@ -100,13 +100,13 @@ namespace CnvSolsavanXmlAdvanced.Converters.Cnv111.FormWriter
                     in3_10.HeadAndTail(x =>
                     {
                         this.Writer.WriteLineData(
-                            new[] { string.Empty, x.GetAttrValue("НомСтроки"), string.Empty, string.Empty, vocRisk.DefaultValue, x.GetAttrValue("НаимИнИнф"), this.GetFileName(x) },
+                            new[] { string.Empty, x.GetAttrValue("НомСтроки"), string.Empty, string.Empty, vocRisk.DefaultValue, x.GetAttrValue("НаимИнИнф"), this.GetFileName(x.Elements().FirstOrDefault()) },
                             x.Elements().FirstOrDefault().GetAttrValues(this.docAttrs),
                             new[] { "О" + blockNumber.ToString(), (blockNumber + 1).ToString(), rowInRiskNumber.ToString(), string.Empty });
                     }, x =>
                     {
                         this.Writer.WriteLineData(
-                            new[] { string.Empty, x.GetAttrValue("НомСтроки"), string.Empty, string.Empty, vocRisk.DefaultValue, x.GetAttrValue("НаимИнИнф"), this.GetFileName(x) },
+                            new[] { string.Empty, x.GetAttrValue("НомСтроки"), string.Empty, string.Empty, vocRisk.DefaultValue, x.GetAttrValue("НаимИнИнф"), this.GetFileName(x.Elements().FirstOrDefault()) },
                             x.Elements().FirstOrDefault().GetAttrValues(this.docAttrs),
                             new[] { "Д" + blockNumber.ToString(), (blockNumber + 1).ToString(), "0", rowInRiskNumber.ToString() });
                     });
@@ -197,7 +197,7 @@ namespace CnvSolsavanXmlAdvanced.Converters.Cnv111.FormWriter
                                     string.Empty,
                                     Voc.creditProcentRisk[riskNumber].DefaultValue,
                                     x.GetAttrValue("НаимИнИнф"),
-                                    this.GetFileName(x)
+                                    this.GetFileName(x.Elements().FirstOrDefault())
                                 },
                                 x.Elements().FirstOrDefault().GetAttrValues(this.docAttrs),
                                 new[] { "О" + riskNumber.ToString(), "4", creditRiskNumber.ToString(), string.Empty });
@@ -212,7 +212,7 @@ namespace CnvSolsavanXmlAdvanced.Converters.Cnv111.FormWriter
                                     string.Empty,
                                     Voc.creditProcentRisk[riskNumber].DefaultValue,
                                     x.GetAttrValue("НаимИнИнф"),
-                                    this.GetFileName(x)
+                                    this.GetFileName(x.Elements().FirstOrDefault())
                                 },
                                 x.Elements().FirstOrDefault().GetAttrValues(this.docAttrs),
                                 new[] { "Д" + riskNumber.ToString(), "4", "0", creditRiskNumber.ToString() });
