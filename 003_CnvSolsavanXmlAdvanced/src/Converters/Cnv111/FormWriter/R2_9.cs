@@ -49,7 +49,7 @@ namespace CnvSolsavanXmlAdvanced.Converters.Cnv111.FormWriter
 
                     if (el != null)                    
                         foreach (var child in el.Elements())
-                            Writer.WriteLineData(new[] { new[] { Voc.riskIndicators[child.GetAttrValue("КодПоказ")], strNumber + "." + child.GetAttrValue("ПорНом") },
+                            Writer.WriteLineData(new[] { new[] { Voc.riskIndicators.Keys.Contains(child.GetAttrValue("КодПоказ")) ? Voc.riskIndicators[child.GetAttrValue("КодПоказ")] : "", strNumber + "." + child.GetAttrValue("ПорНом") },
                                                          GetIndicators(child),
                                                          GetTendencyInfo(child),
                                                          new[] { "Д", form1Number.ToString(), "0", form2Number.ToString() } });
@@ -59,7 +59,7 @@ namespace CnvSolsavanXmlAdvanced.Converters.Cnv111.FormWriter
 
                 form1Number = 3;
                 form2Number = 1;
-                foreach (var el in UsedData.Elements().Where(x => double.Parse(x.GetAttrValue("НомСтроки"), CultureInfo.InvariantCulture) > 2.6))
+                foreach (var el in UsedData.Elements().Where(x => int.Parse(x.GetAttrValue("НомСтроки").Split('.').Last(), CultureInfo.InvariantCulture) > 6))
                 {
                     strNumber = el.GetAttrValue("НомСтроки");
                     Writer.WriteLineData(new[] { new[] { "иной значимый риск:", strNumber }, 
