@@ -19,7 +19,12 @@ namespace CnvSolsavanXmlAdvanced.Converters.Cnv111BG
         {
             // элементы, собранные предыдущим преобразованием, не переносятся в новый документ
             CommonElements.InKodDokum = null;
+            CommonElements.IdentPrikrDok = null;
             foreach (var questions in CommonElements.SubPart1_17Elements.Values)
+            {
+                questions.Clear();
+            }
+            foreach (var questions in CommonElements.SubPart15_16Elements.Values)
             {
                 questions.Clear();
             }
