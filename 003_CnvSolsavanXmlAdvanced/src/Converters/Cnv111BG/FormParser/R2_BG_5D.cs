@@ -94,6 +94,8 @@ namespace CnvSolsavanXmlAdvanced.Converters.Cnv111BG.FormParser
                  new XAttribute("КодРиска", this.riskCode),
                  new XAttribute("Знач", this.SolsavanData[5]));
 
+            this.CheckStringsElements();
+
             XmlNodes.GetInstance().GetNode("Раздел2").GetNode("ПР2.5").Elements(ConverterDirect.Ns + "Строки").FirstOrDefault(x => x.Attribute("НомСтроки").Value == this.SolsavanData[0]).Add(riskCodeStringElem);
         }
     }
