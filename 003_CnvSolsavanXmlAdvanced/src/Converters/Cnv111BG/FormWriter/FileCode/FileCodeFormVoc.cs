@@ -31,9 +31,14 @@ namespace CnvSolsavanXmlAdvanced.Converters.Cnv111BG.FormWriter.FileCode
         {
             DataRow rowIn = vocData.AsEnumerable().FirstOrDefault( x => fileName.StartsWith( x.Field<string>( "DOC_CD_1" ) )
                                                               && !String.IsNullOrEmpty( x.Field<string>( "DOC_CD_2" ) ) );
+            if ( rowIn == null )
+            {
+                return new[] { String.Empty, fileName };
+            }
+
             string code = rowIn.Field<string>( "DOC_CD_1" ).ToString();
 
-            return new[] { code, fileName.Substring( code.Length + 1 ) };
+            return new[] { code, fileName.Length > code.Length ? fileName.Substring( code.Length + 1 ) : String.Empty };
         }
 
         #endregion
