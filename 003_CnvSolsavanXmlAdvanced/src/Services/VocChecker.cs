@@ -39,6 +39,7 @@ namespace CnvSolsavanXmlAdvanced.Services
             { // если есть, то начинаем поиск папки нужного справочника
                 // выводим список папок в папке SPR, найденных по шаблону "ГГГГмммдд", упорядочивая по дате
                 var directoryInDirectoryVoc = Directory.GetDirectories(directoryVoc)
+                                                            .Where(y => { DateTime d; return DateTime.TryParseExact(Path.GetFileName(y), "yyyyMMdd", CultureInfo.CurrentCulture, DateTimeStyles.None, out d); })
                                                             .OrderByDescending(y => DateTime.ParseExact(Path.GetFileName(y), "yyyyMMdd", CultureInfo.CurrentCulture))
                                                             .Where(y => DateTime.ParseExact(Path.GetFileName(y), "yyyyMMdd", CultureInfo.CurrentCulture) <= DateTime.ParseExact(_shortDirectoryName, "yyyyMMdd", CultureInfo.CurrentCulture))
                                                             .Where(q => File.Exists(Path.Combine(q, vocName)));
