@@ -79,10 +79,12 @@ namespace CnvSolsavanXmlAdvanced.Services.XsdService
                 log.AppendText(e.Exception.LineNumber + ":" + e.Exception.LinePosition + ":" + e.Message);
                 return;
             };
-            var validator = XmlReader.Create(fileName, xmlReaderSettings);   // для того чтобы можно было потоково считывать данные XML
-            XmlDocument xmlDocument = new XmlDocument();
-            xmlDocument.Load(validator);
-            while (validator.Read()) ;
+            using (var validator = XmlReader.Create(fileName, xmlReaderSettings))   // для того чтобы можно было потоково считывать данные XML
+            {
+                XmlDocument xmlDocument = new XmlDocument();
+                xmlDocument.Load(validator);
+                while (validator.Read()) ;
+            }
             if (isErrors)
             {
                 log.WriteLog();
@@ -111,7 +113,7 @@ namespace CnvSolsavanXmlAdvanced.Services.XsdService
             {
                 attributes.Add(AttributeInfo.Build
                     .Name(t.Attribute("name").Value)
-                    .Required(t.Attribute("use").Value == "required")
+                    .Required(t.Attribute("use")?.Value == "required")
                     .Type(t.Attribute("type")?.Value ?? ""));   // не для всех атрибутов указан тип
             }
             return attributes;
@@ -121,12 +123,12 @@ namespace CnvSolsavanXmlAdvanced.Services.XsdService
         {
             var rootName = ConverterDirect.XmlDocumentInfo.OutPutDocument.Root.Name.LocalName;
             // ищем элменет, имя которого совпадает с именем корневого узла ФXXXX"Данные". Например, Ф0409108Данные
-            return xsdFile.Root.Elements().FirstOrDefault(x => x.Attribute("name").Value.Equals(rootName + ConverterDirect.DataForm.Name.LocalName, StringComparison.InvariantCulture)).Element(prefixXsd + "sequence").Elements().Select(y => y.Attribute("name").Value);
+            return xsdFile.Root.Elements().FirstOrDefault(x => x.Attribute("name")?.Value.Equals(rootName + ConverterDirect.DataForm.Name.LocalName, StringComparison.InvariantCulture) == true).Element(prefixXsd + "sequence").Elements().Select(y => y.Attribute("name").Value);
         }
 
         internal override IEnumerable<string> GetChildElementsNames(string parentElementName)
         {
-            var attributesElement = xsdFile.Root.Elements().FirstOrDefault(x => x.Attribute("name").Value.EndsWith(parentElementName, StringComparison.Ordinal));
+            var attributesElement = xsdFile.Root.Elements().FirstOrDefault(x => x.Attribute("name")?.Value.EndsWith(parentElementName, StringComparison.Ordinal) == true);
             if (attributesElement == null)
                 return null;
             return attributesElement.Element(prefixXsd + "sequence").Elements().Select(x => x.Attribute("name").Value);
