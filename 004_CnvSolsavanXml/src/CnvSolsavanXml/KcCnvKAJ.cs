@@ -144,7 +144,7 @@ namespace CnvSolsavanXml
                     foreach (XmlNode xn2 in xn1.ChildNodes)
 
                     {
-                        sv = xn2.Attributes["НомерСделки"].Value;
+                        sv = nvl(xn2.Attributes["НомерСделки"]);
                         string[] tp = new string[] {"НомерСделки","НаименованиеНИ","ВидСделки","СделкаИное","УслИдентКод","НаименованиеКА",
                                         "ОГРН_КА","СВИФТ_КА","СтоимостьБал","СтоимостьОцен","ЦенаСделки","СрокИспол","Ставка","ПериодичВыплат","ВыплатыИное",
                                         "ВидЗалога","БалСтоим"};
@@ -178,6 +178,10 @@ namespace CnvSolsavanXml
                             case "5": {
                                 kl.Add(nvl(xn2.Attributes["ИНН_КА"]));
                                 kl.Add(""); };
+                                break;
+                            default:
+                                kl.Add("");
+                                kl.Add("");
                                 break;
                         }
                         for (int i = 8; i < tp.Length; i++)
