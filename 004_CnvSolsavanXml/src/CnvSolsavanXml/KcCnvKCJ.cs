@@ -247,7 +247,7 @@ namespace CnvSolsavanXml
                 {
                     foreach (XmlNode d in gar.ChildNodes)
                     {
-                        string sR = d.Attributes["ПНомСделки"].Value;
+                        string sR = nvl(d.Attributes["ПНомСделки"]);
 
                         string[] fieldNames = new string[] {
     "ПНомСделки","ТипПринципала","Наим_Принципала","ОГРН_Принципала","SWIFTкод_Принципала","ВД1_П","КодОтношПринципала_сКО",
@@ -290,6 +290,10 @@ namespace CnvSolsavanXml
                                 kl.Add(nvl(d.Attributes["ИНН_Принципала"]));
                                 kl.Add("");
                                 break;
+                            default:
+                                kl.Add("");
+                                kl.Add("");
+                                break;
                         }
 
                         for (int i = 5; i < 13; i++)
@@ -322,6 +326,10 @@ namespace CnvSolsavanXml
                                 break;
                             case "5":
                                 kl.Add(nvl(d.Attributes["ИНН_Бенефициара"]));
+                                kl.Add("");
+                                break;
+                            default:
+                                kl.Add("");
                                 kl.Add("");
                                 break;
                         }
