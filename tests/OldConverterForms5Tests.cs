@@ -122,6 +122,8 @@ namespace CnvSolsavan.Tests
             Assert.Equal(Rows(src, "F0409121"), Rows(back, "F0409121"));
             Assert.Equal(Rows(src, "F0409121R2"), Rows(back, "F0409121R2"));
             Assert.Equal("Операции не выполнялись", (string)xml.Elements().Single(e => e.Name.LocalName == "Пояснение"));
+            string part = RoundTrip(Report("KDS", "01.04.2020", "F0409121", "2.2.1|1|2|3|0.05|0.05|0.05|0.00|0.00|0.00|0.00\n3||||||||||0.55", "F0409121R2", "", "F121_SPR", "", "F121_FTX4", ""), out _);
+            Assert.Equal(new[] { 170, 1 }, new[] { Rows(part, "F0409121").Length, Rows(part, "F0409121").Count(r => r == "2.2.1|1|2|3|0.05|0.05|0.05|0.00|0.00|0.00|0.00") });
         }
 
         [Fact]

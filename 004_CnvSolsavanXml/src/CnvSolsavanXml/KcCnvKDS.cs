@@ -227,6 +227,15 @@ namespace CnvSolsavanXml
             return rez;
         }
 
+        private XmlNode findRowR1(XmlNode razd, string nom)
+        {
+            foreach (XmlNode xn in razd.ChildNodes)
+            {
+                if (xn.Attributes != null && xn.Attributes["НомСтрокиР1"] != null && xn.Attributes["НомСтрокиР1"].Value.Equals(nom)) return xn;
+            }
+            return null;
+        }
+
         void CreateExplainElement()
         {
             string sx = "";
@@ -443,13 +452,13 @@ namespace CnvSolsavanXml
                     string[] glValue = (string[])solsavanEnumerator.Value;
                     l.Add(skl1);
                     int ipok = 0;
-                    string s0 = xnlist[0].ChildNodes[i].Attributes["НомСтрокиР1"].Value;
-                    if (skl1.Equals(s0))
+                    XmlNode row = findRowR1(xnlist[0], skl1);
+                    if (row != null)
                     {
-                        for (int j = 0; j < xnlist[0].ChildNodes[i].ChildNodes.Count; j++)
+                        for (int j = 0; j < row.ChildNodes.Count; j++)
                         {
-                            string pn = xnlist[0].ChildNodes[i].ChildNodes[j].Name;
-                            string pv = xnlist[0].ChildNodes[i].ChildNodes[j].InnerText;
+                            string pn = row.ChildNodes[j].Name;
+                            string pv = row.ChildNodes[j].InnerText;
                             while (ipok < getPokindex(pn))
                             {
                                 l.Add(glValue[ipok]);//Дефолтное значение
@@ -459,6 +468,10 @@ namespace CnvSolsavanXml
                             if (ipok == 9) break;
                             ipok++;
                         }
+                    }
+                    else
+                    {
+                        foreach (string gv in glValue) l.Add(gv);//Дефолтное значение
                     }
                     kf.addLine(l);
                 }
