@@ -73,6 +73,12 @@ namespace CnvSolsavan.Tests
             XElement b = x[0].Elements().Last();
             Assert.Equal("Адрес|г. Москва|г. Тверь", string.Join("|", b.Attributes().Select(a => a.Value)));
             Assert.Equal("2024-07-01", (string)x[1].Attribute("ChangeDate"));
+            o = Conv(Report("KHP", "BEGIN_FORM C104 FULL\n" +
+                "\"C104\",\"201\",\"01.07.2024\",\"4525000000\",\"1234567890\",\"P1_001.xml\",\"1234\",\"7700000001\",\"30.06.2024\"\n" +
+                "\"C104\",\"202\",\"02.07.2024\",\"4525000000\",\"1234567890\",\"P1_002.xml\",\"1234\",\"7700000001\",\"01.07.2024\"\n" +
+                "\"LST\",\"\",\"\",\"\",\"\",\"\",\"\",\"\",\"\",\"БИК\",\"044525999\",\"044525998\"\nEND_FORM C104 0\n"), out ret);
+            Assert.Equal(new[] { "P1_001.xml", "P1_002.xml" }, Names(ret));
+            Assert.Equal(new[] { 0, 1 }, o.Select(s => XElement.Parse(s).Elements().Count()).ToArray());
         }
 
         [Fact]

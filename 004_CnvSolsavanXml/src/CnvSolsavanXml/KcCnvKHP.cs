@@ -72,7 +72,7 @@ internal class KcCnvKHP : KcConverter
 
     for(int i=0; i < SolsavanStrings.Length; i++)
      {
-      if(SolsavanStrings[i].StartsWith("\"C104\",\"") && C104orLSTcount > 1)
+      if(SolsavanStrings[i].StartsWith("\"C104\",\"") && Cx.Count > 0)
        {
         ProcessC104(Cx.ToArray());
 
