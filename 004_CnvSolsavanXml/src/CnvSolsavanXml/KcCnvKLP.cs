@@ -633,11 +633,13 @@ namespace CnvSolsavanXml
                             line.Add("");
                             line.Add("");
                             line.Add("");
+                            line.Add("");
                         }
                         if (nd.Attributes["ТипПИФ"] != null)
                         {
                             line.Add(nd.Attributes["ТипПИФ"].Value);
                         }
+                        else line.Add("");
                         if (nd.Attributes["ПримечанияПИФ"] != null) line.Add(nd.Attributes["ПримечанияПИФ"].Value);
                         else line.Add("");
                         line.Add("А");
@@ -683,6 +685,7 @@ namespace CnvSolsavanXml
                         }
                         if (!pr428)
                         {
+                            line.Add("");
                             line.Add("");
                             line.Add("");
                             line.Add("");
