@@ -93,12 +93,14 @@ namespace CnvSolsavanXml
                             {
                                 break;
                             }
-                            if (xr.NodeType == XmlNodeType.Whitespace) xr.Read();
+                            if (xr.NodeType != XmlNodeType.Element) xr.Read();
                          }
                     }
                }
                 catch (Exception) {
+                    sw.Close();
                     Directory.Delete(tempDirPath, true);               
+                    throw;
                 }
                  finally {
                     sw.Close();
