@@ -138,7 +138,9 @@ namespace CnvSolsavanXml
             catch (Exception ex)
             {
                 string s = ex.Message;                
+                swNomd.Close();
                 Directory.Delete(TempPath, true);
+                throw;
             }
             finally
             {
