@@ -47,7 +47,7 @@ namespace CnvSolsavan.Tests
                     Row(new[] { "", "8.1", "", "1" }.Concat(E(21)).Concat(new[] { "31.12.2019", "100", "", "200" }).Concat(E(7)).Concat(new[] { "Ком", "", "Д", "2", "0", "1" }).ToArray())) +
                 Form("GLOSS", Row("1", "10.01.2019", "15", "Положение", "о рисках", "1", "", "", "pol.pdf", "1-pol.pdf", "")) +
                 Form("GLOSS_COD_DOC", Row("1", "5", "", "", "", "")) +
-                Form("KUR_OP", Row("1", "1-kurfile.xml", "xml", "100", "")) +
+                Form("KUR_OP", Row("1", "1-kurfile.xml", "xml", "100", ""), Row("2", "plain.xml", "xml", "5", "")) +
                 "END_REPORT 0\n";
             string[] outputs;
             int n;
@@ -88,6 +88,7 @@ namespace CnvSolsavan.Tests
                 a(doc, "NДок"), a(doc, "НаимДок"), a(doc, "ИмяФайлаДок"), a(doc.Element(ns + "КодДок"), "КодДок") });
             XElement file = d.Element(ns + "Файлы").Element(ns + "ИнфФайл");
             Assert.Equal(new[] { "1", "kurfile.xml" }, new[] { a(file, "НомерФайла"), a(file, "ИмяФайла") });
+            Assert.Equal("plain.xml", a(d.Element(ns + "Файлы").Elements(ns + "ИнфФайл").Last(), "ИмяФайла"));
         }
     }
 }

@@ -2108,7 +2108,7 @@ namespace CnvSolsavanXml
                     AppendAttribute_2(elt16, "КолБайт", getFieldComma(s, 3));
                     ss = getFieldComma(s, 1);
                     int i1 = ss.IndexOf("-") + 1;
-                    AppendAttribute_2(elt16, "НомерФайла", ss.Substring(0, i1 - 1));
+                    AppendAttribute_2(elt16, "НомерФайла", ss.Substring(0, Math.Max(i1 - 1, 0)));
                     AppendAttribute_2(elt16, "ИмяФайла", ss.Substring(i1));
                     elt8.AppendChild(elt16);
                 }
