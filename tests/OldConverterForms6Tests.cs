@@ -127,9 +127,10 @@ namespace CnvSolsavan.Tests
         [Theory]
         [InlineData("KVD", "01.01.2019", false)]
         [InlineData("KVD", "15.01.2019", true)]
+        [InlineData("KVD", "15.01.2019", true, "3")]
         [InlineData("KOK", "15.01.2019", false)]
         [InlineData("KOK", "01.02.2019", true)]
-        public void F125_RoundTrip_RowsByCodeAndDate(string code, string date, bool newRows)
+        public void F125_RoundTrip_RowsByCodeAndDate(string code, string date, bool newRows, string period = "1")
         {
             var f = code == "KOK" ? "F125D" : "F125C";
             var rows = new List<string>();
@@ -139,7 +140,7 @@ namespace CnvSolsavan.Tests
                 rows.Add(n + "|1|2|3|4|5|6|7|8|9|10");
             }
             RoundTrip(Report(code, date, "", F(f, rows.ToArray()), F(f + "/2", "15|1.00|2.00|3.00|4.00|5.00|6.00|7.00|8.00|9.00|10.00"),
-                code == "KVD" ? F("NF1255", "1") : ""));
+                code == "KVD" ? F("NF1255", period) : ""));
         }
 
         [Theory]

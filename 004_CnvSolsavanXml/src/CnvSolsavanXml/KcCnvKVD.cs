@@ -475,6 +475,10 @@ namespace CnvSolsavanXml
 			{
 				line.Add("2");
 			}
+			else if (period == "полугодовая")
+			{
+				line.Add("3");
+			}
 			else
 			{
 				line.Add("1");
