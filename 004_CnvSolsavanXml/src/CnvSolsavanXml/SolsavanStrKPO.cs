@@ -290,7 +290,7 @@ namespace CnvSolsavanXml {
             if (xmlReader.IsStartElement("Р2т")) {
 
                 Fields[21] = xmlReader.GetAttribute("Р2_10");
-                Fields[24] = xmlReader.GetAttribute("Р2_13н");
+                Fields[24] = KcConverter.CnvDisDateToStrDate(xmlReader.GetAttribute("Р2_13н"));
                 Fields[32] = xmlReader.GetAttribute("Р2_21");
             }
 
@@ -304,7 +304,7 @@ namespace CnvSolsavanXml {
                 Fields[37] = xmlReader.GetAttribute("Р3_4");
                 Fields[38] = xmlReader.GetAttribute("Р3_5");
                 Fields[39] = xmlReader.GetAttribute("Р3_6");
-                Fields[40] = xmlReader.GetAttribute("Р3_7");
+                Fields[40] = KcConverter.CnvDisDateToStrDate(xmlReader.GetAttribute("Р3_7"));
                 Fields[41] = KcConverter.CnvDisDateToStrDate(xmlReader.GetAttribute("Р3_8"));
                 Fields[42] = xmlReader.GetAttribute("Р3_9");
                 Fields[43] = xmlReader.GetAttribute("Р3_10");
