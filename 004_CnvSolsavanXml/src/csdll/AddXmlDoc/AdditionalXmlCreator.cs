@@ -75,7 +75,7 @@ namespace csdll.AddXmlDoc
 
         public XmlElement CreatXmlElement(String nameElement)
         {
-            return xmlDoc.CreateElement("nameElement");
+            return xmlDoc.CreateElement(nameElement);
 
         }
 
@@ -90,8 +90,8 @@ namespace csdll.AddXmlDoc
         }
         public void insAddXmlDoc(XmlElement parElement, XmlElement insElement)
         {
-            xmlDoc.ImportNode(insElement, true);
-            parElement.AppendChild(insElement);
+            XmlNode node = insElement.OwnerDocument == xmlDoc ? insElement : xmlDoc.ImportNode(insElement, true);
+            parElement.AppendChild(node);
         }
 
         public void WriteXmlDoc()
@@ -153,7 +153,7 @@ namespace csdll.AddXmlDoc
         }
         public void SaveFileErrors(string nameFile)
         {
-            if (listXmlErrors.Count > 0)
+            if (listXmlErrors != null && listXmlErrors.Count > 0)
             {
                 using (StreamWriter sw = new StreamWriter(nameFile, false, Encoding.GetEncoding(1251)))
                 {
