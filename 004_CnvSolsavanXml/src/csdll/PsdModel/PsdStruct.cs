@@ -75,7 +75,7 @@ namespace csdll.PsdModel
 
         public string getFieldTrancSpcSymb(string fieldName)
         {
-            return GetField(fieldName).Replace("&", "&amp").Replace("~^", "&quot").Replace("<", "&lt").Replace(">", "&gt").Replace("~~", "~").Replace("~^", "\"");
+            return GetField(fieldName).Replace("&", "&amp;").Replace("~^", "&quot;").Replace("<", "&lt;").Replace(">", "&gt;").Replace("~~", "~").Replace("~^", "\"");
         }
 
 
