@@ -61,7 +61,7 @@ namespace csdll.Services
                 {
                     attributesList.Add(AttributeInfo.Build
                                                     .Name(typeNode.Attributes["name"].Value)
-                                                    .Required(typeNode.Attributes["use"].Value == "required")
+                                                    .Required(typeNode.Attributes["use"] != null && typeNode.Attributes["use"].Value == "required")
                                                     .Type(typeNode.Attributes["type"].Value)
                                        );
                 }    
@@ -150,7 +150,7 @@ namespace csdll.Services
             string[] fields = currentSolsavanString.Split(new string[] { "\",\"" }, StringSplitOptions.None);
             for (int i = 0; i < fields.Length; i++)
             {
-                fields[i] = fields[i].Trim('"').Replace("\\\\", " ").Replace("~~", "~").Replace("~^", "\"").Replace("\"", "&quot;");
+                fields[i] = fields[i].Trim('"').Replace("\\\\", " ").Replace("~~", "~").Replace("~^", "\"");
             }
             return fields;
         }
