@@ -124,6 +124,7 @@ namespace Solsavan.Text
             }
             StringCount = indexFile.Count;
             Seek(0);
+            CurrentStringNum = -1;
         }
         /// <summary>
         /// Прочитать строку из файла
