@@ -57,7 +57,8 @@ namespace RunCnvSolsavanXml
             {
                 // Для того, чтобы вызывать Старый Converter.
                 var appPath = System.IO.Path.GetDirectoryName(Environment.GetCommandLineArgs()[0]);
-                new OldConverterInitService(args, appPath).InitOldConverter();
+                var resolvedArgs = new[] { args[0].Substring(0, 2) + inputFileFullName, args[1].Substring(0, 2) + outPutFileName };
+                new OldConverterInitService(resolvedArgs, appPath).InitOldConverter();
             }
         }
 
