@@ -184,6 +184,10 @@ namespace CnvSolsavanXml
                         l.Add(nvl(ip, "ИНН_КА"));
                         l.Add("");
                         break;
+                    default:
+                        l.Add("");
+                        l.Add("");
+                        break;
                 }
                 l.Add(nvl(ip, "СтоимостьБал"));
                 l.Add(nvl(ip, "СтоимостьОцен"));
