@@ -1,3 +1,4 @@
+using System;
 using CnvSolsavanXmlAdvanced.CommonData;
 using CnvSolsavanXmlAdvanced.CommonDirectConverter;
 using CnvSolsavanXmlAdvanced.Converters.Cnv111BG.Data;
@@ -28,7 +29,7 @@ namespace CnvSolsavanXmlAdvanced.Converters.Cnv111BG.FormParser
 
         private string GetPorNomFile(string attributeValue)
         {
-            return attributeValue.Substring(0, attributeValue.IndexOf('-'));
+            return attributeValue.Substring(0, Math.Max(attributeValue.IndexOf('-'), 0));
         }
 
         private string GetFileName(string attributeValue)
