@@ -283,7 +283,7 @@ namespace CnvSolsavanXml
                 Fields[002] = "2";
                 Fields[010] = xmlReader.GetAttribute("НаимЮЛ");
                 Fields[011] = xmlReader.GetAttribute("ОГРНЮЛ") == "0" ? "" : xmlReader.GetAttribute("ОГРНЮЛ");
-                if (Fields[011] != String.Empty) //КликоКонвМес#937
+                if (Fields[011] != String.Empty)
                 {
                     Fields[013] = "RUS";
                 }
