@@ -131,7 +131,6 @@ namespace CnvSolsavanXml
         {
             try
             {
-                string sv;
                 XmlNodeList xnl = xml.GetElementsByTagName("ДанныеUP1");
                 if (xnl == null || xnl.Count <= 0) return;
                 XmlNode xn, xn1;
@@ -144,7 +143,6 @@ namespace CnvSolsavanXml
                     foreach (XmlNode xn2 in xn1.ChildNodes)
 
                     {
-                        sv = nvl(xn2.Attributes["НомерСделки"]);
                         string[] tp = new string[] {"НомерСделки","НаименованиеНИ","ВидСделки","СделкаИное","УслИдентКод","НаименованиеКА",
                                         "ОГРН_КА","СВИФТ_КА","СтоимостьБал","СтоимостьОцен","ЦенаСделки","СрокИспол","Ставка","ПериодичВыплат","ВыплатыИное",
                                         "ВидЗалога","БалСтоим"};

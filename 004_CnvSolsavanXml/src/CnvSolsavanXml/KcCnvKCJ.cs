@@ -247,8 +247,6 @@ namespace CnvSolsavanXml
                 {
                     foreach (XmlNode d in gar.ChildNodes)
                     {
-                        string sR = nvl(d.Attributes["ПНомСделки"]);
-
                         string[] fieldNames = new string[] {
     "ПНомСделки","ТипПринципала","Наим_Принципала","ОГРН_Принципала","SWIFTкод_Принципала","ВД1_П","КодОтношПринципала_сКО",
     "КодВидаОбяз_П","РасшИ_П","ЦельКредита_П","СуммаОбяз_Принципала",

@@ -135,9 +135,8 @@ namespace CnvSolsavanXml
 
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string s = ex.Message;                
                 swNomd.Close();
                 Directory.Delete(TempPath, true);
                 throw;
