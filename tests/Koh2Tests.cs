@@ -49,7 +49,8 @@ namespace CnvSolsavan.Tests
         [Fact]
         public void Conv_Xml800I_FormsF802F803F805CarryValues()
         {
-            string rep = Conv(Xml("v4.0", "2020-07-01"));
+            // участник 2 - ПИФ (ПризнакПИФ="1") в разделе 3
+            string rep = Conv(Xml("v4.0", "2020-07-01").Replace("Значение805=\"14.5\"/>", "Значение805=\"14.5\"/><Орг НомерОрганизации=\"2\" ПризнакПИФ=\"1\" Значение805=\"16.5\"/>"));
 
             Assert.StartsWith("BEGIN_REPORT KOH 01.07.2020 ", rep);
             Assert.Contains("\"1\",\"100\",\"\",\"\",\"\",\"\",\"\",\"\",\"-5\",\"102\"", Form(rep, "F802KK"));
@@ -70,6 +71,7 @@ namespace CnvSolsavan.Tests
                 "\"\",\"7701\",\"22\",\"1\",\"4\",\"\"" }, Form(rep, "F805R2_L"));
             Assert.Contains(Form(rep, "F805R3_1"), l => l.StartsWith("\"Н20_4\",\"13.5\","));
             Assert.Contains("\"\",\"Н20_4\",\"14.5\",\"1\",\"10\",\"\"", Form(rep, "F805R3_L"));
+            Assert.Contains("\"\",\"Н20_4\",\"16.5\",\"1\",\"10\",\"\"", Form(rep, "F805R3_PIF"));
             Assert.Equal("\"Н20_0\",\"8\",\"12.5\"", Form(rep, "F805R4")[0]);
         }
 

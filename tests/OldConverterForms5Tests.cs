@@ -76,6 +76,7 @@ namespace CnvSolsavan.Tests
             string back = quarter ? null : RoundTrip(Report("KAS", date, f), out xml);
             Assert.Equal("3", (string)xml.Elements().First(e => e.Name.LocalName == "Данные135").Attribute("ПризнакЭмис"));
             Assert.Equal(quarter, xml.ToString().Contains("Р7_Надбавки"));
+            Assert.Equal("urn:cbr-ru:rep0409135:v2.0.4.5", xml.Name.NamespaceName);
             if (!quarter) Assert.Empty(Rows(back, "F135R7"));
         }
 

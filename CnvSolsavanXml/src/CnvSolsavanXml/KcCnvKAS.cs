@@ -23,7 +23,7 @@ namespace CnvSolsavanXml
             try
             {
                 xml = new XmlDocument();
-                createRoot("Ф0409135", "urn:cbr-ru:rep0409350:v2.0.4.5");
+                createRoot("Ф0409135", "urn:cbr-ru:rep0409135:v2.0.4.5");
                 servRekvLine();
                 XmlElement eroot = xml.DocumentElement;
                 eroot.SetAttribute("ВидОЭС", "Отчетность КО");

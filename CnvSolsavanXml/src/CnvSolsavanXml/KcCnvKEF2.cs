@@ -1053,7 +1053,7 @@ namespace CnvSolsavanXml
                     {
                         l = new SolsavanLine();
                         l.Add("");
-                        l.Add(pifName.Attributes["ПрежнПолнНаимПИФ"].Value);
+                        l.Add(nvl(pifName.Attributes["ПрежнПолнНаимПИФ"]));
                         if (nvl(pifName.Attributes["ДатаНачНаименПИФ"]) != "")
                         {
                             l.Add(KcConverter.yyyy_mm_dd_to_dd_mm_yyyy(nvl(pifName.Attributes["ДатаНачНаименПИФ"])));
@@ -1295,6 +1295,7 @@ namespace CnvSolsavanXml
 
                     string pul = "";
                     string asx = "";
+                    string tcb = "";
                         
                     foreach (XmlNode org in orgs)
                     {
@@ -1302,6 +1303,7 @@ namespace CnvSolsavanXml
                         if (scb == 1)
                         {
                             asx = org.Attributes["НомУчастЭмит"].Value;
+                            tcb = org.Attributes["КодТипаЦБ"].Value;
                             l.Add(prorg);
                             l.Add(nvl(org, "НомУчастЭмит"));
                             //спр.2.1 код участника
@@ -1361,7 +1363,7 @@ namespace CnvSolsavanXml
                         {
                             string nuch = org.Attributes["НомУчастЭмит"].Value;
 
-                            if (asx != nuch)
+                            if (asx != nuch || tcb != org.Attributes["КодТипаЦБ"].Value)
                             {
                                 l.Add("");
                                 l.Add(org.Attributes["НомУчастЭмит"].Value);
@@ -1385,7 +1387,10 @@ namespace CnvSolsavanXml
                                 l.Add("1");
                                 l.Add("");
                                 scb++;
-                                fm.addLine(l);
+                                if (asx != nuch)
+                                    fm.addLine(l);
+                                asx = nuch;
+                                tcb = org.Attributes["КодТипаЦБ"].Value;
                                 l = new SolsavanLine();
                                 l.Add("");
                                 l.Add("");

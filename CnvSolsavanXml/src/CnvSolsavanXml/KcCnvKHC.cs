@@ -455,6 +455,9 @@ namespace CnvSolsavanXml
                     {
                         line1.Add("");
                         line1.Add(sPr);
+                        line1.Add("1");
+                        line1.Add("1");
+                        line1.Add("");
                         datKHC.addLine(line1);
                     }
                 }

@@ -347,11 +347,12 @@ namespace CnvSolsavanXml
                 //
                 for (int i = 0; i < ss.Length; i++) sro[i] = (i == 0)? CnvDisDateToStrDate(nvl(infSro, ss[i])):nvl(infSro, ss[i]);
 
-                for (int k = 1; k < audOrg.ChildNodes.Count; k++)
+                int k = 1;
+                foreach (XmlNode provServ in audOrg.SelectNodes("*/*/*/*"))
                 {
-                    XmlNode agrKdx = audOrg.ChildNodes[k];
+                    XmlNode agrKdx = provServ.ParentNode.ParentNode.ParentNode;
                     string Comment = nvl(agrKdx,"ВидОтчетности");
-                    XmlNode contract = agrKdx.ChildNodes[0];
+                    XmlNode contract = provServ.ParentNode.ParentNode;
                     //
                     ss = new string[] { 
                     "ВидДокумента", 
@@ -359,9 +360,8 @@ namespace CnvSolsavanXml
                     string[] cch = new string[ss.Length];
                     for (int i = 0; i < ss.Length; i++) cch[i] = (i == 1)? CnvDisDateToStrDate(nvl(contract, ss[i])):nvl(contract, ss[i]);
 
-                    XmlNode checks = contract.ChildNodes[0];
+                    XmlNode checks = provServ.ParentNode;
                     string PeriodOtch = nvl(checks, "ПериодОтчетности");
-                    XmlNode provServ = checks.ChildNodes[0];
 
                     ss = new string[] { 
                     "ДатаНачала", 
@@ -381,12 +381,28 @@ namespace CnvSolsavanXml
                     SolsavanLine kl = new SolsavanLine(s2[0], s2[1], s2[2], s2[3]);
                     line_ap_add_3(kl, s2[4], s2[5], sro[0]);
                     line_ap_add_3(kl, sro[1], sro[2], sro[3]);
-                    line_ap_add_3(kl, sro[4], Comment, ((k > 1 && cch[0] == "1")? "1 - Данные только по договору" : (k > 1 && cch[0] == "2")? "2 - Данные по дополнительному соглашению к договору" : "А - Данные по договору и аудиторской организации"));
+                    line_ap_add_3(kl, sro[4], Comment, (k > 1 && provServ.PreviousSibling != null)? "Д" : ((k > 1 && cch[0] == "1")? "1 - Данные только по договору" : (k > 1 && cch[0] == "2")? "2 - Данные по дополнительному соглашению к договору" : "А - Данные по договору и аудиторской организации"));
                     line_ap_add_3(kl, PeriodOtch, cch[1], psv[0]);
-                    line_ap_add_3(kl, psv[1], "", n == 1 ? "1" : (cch[0] == "1" ? "3" : (cch[0] == "2" ? "4" : "3") ));
+                    line_ap_add_3(kl, psv[1], (contract.PreviousSibling == null && provServ.PreviousSibling == null)? nvl(agrKdx["ПримечаниеГр12"], "Примечание") : "", n == 1 ? "1" : (cch[0] == "1" ? "3" : (cch[0] == "2" ? "4" : "3") ));
                     kl.Add("1");
                     kl.Add("");
                     dat024.addLine(kl);
+
+                    // Другие СРО аудиторской организации - строки "Б" после первой строки
+                    for (int b = 1; k == 1 && b < audOrg.ChildNodes.Count && audOrg.ChildNodes[b].LocalName == "СведоСРО"; b++)
+                    {
+                        XmlNode sroB = audOrg.ChildNodes[b];
+                        kl = new SolsavanLine("", "", "", "");
+                        line_ap_add_3(kl, "", "", CnvDisDateToStrDate(nvl(sroB, "ДатаПриема")));
+                        line_ap_add_3(kl, nvl(sroB, "НаименованиеСРО"), nvl(sroB, "НомерСРОвГР"), nvl(sroB, "НомерАОвРСО"));
+                        line_ap_add_3(kl, nvl(sroB, "НомерАОвРУФО"), "", "Б");
+                        line_ap_add_3(kl, "", "", "");
+                        line_ap_add_3(kl, "", "", n == 1 ? "1" : "3");
+                        kl.Add("1");
+                        kl.Add("");
+                        dat024.addLine(kl);
+                    }
+                    k++;
                 }
             }
         }

@@ -242,7 +242,7 @@ namespace CnvSolsavanXml
                 XmlNode r1s = xml.GetElementsByTagName("Раздел1Связь")[0];
 
 
-                if (r1s != null)
+                if ((r1s != null) && (r1a != null) && (r1u != null))
                 {
                   r_111_121(flds, kf, (XmlNode)r1a, (XmlNode)r1u, (XmlNode)r1s);
                 }
@@ -515,7 +515,7 @@ namespace CnvSolsavanXml
                                     }
                                     else
                                     {
-                                        sr = sr.Substring(9).Replace("/", "");
+                                        sr = sr.Substring(9).Replace("/", " ");
                                         kl.Add(sr.Substring(0, 115));
                                         sr = sr.Substring(115);
                                     }
@@ -532,6 +532,21 @@ namespace CnvSolsavanXml
                             }
                         }
 
+                        if (d >= 1)
+                        {
+                            if ((kf.getFormName() == "F402_R2") || (kf.getFormName() == "F402_R2D"))
+                            {
+                                kl.Add("Агрегация");
+                                sr = sr.Substring(0, d).Replace("/", "");
+                                kl.Add(sr);
+                                sr = "";
+                            }
+                            else
+                            {
+                                kl.Add("Агрегация");
+                                sr = sr.Substring(0, d).Replace("/", "");
+                            }
+                        }
 
                         if (d == -1)
                         {

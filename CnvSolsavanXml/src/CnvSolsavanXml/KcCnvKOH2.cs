@@ -595,7 +595,7 @@ namespace CnvSolsavanXml {
                             }
                         }
                         else if (this.vermeta == "urn:cbr-ru:rep800I:v4.0.4.5") {
-                            this.solsavan_F805R3_K(dat800I, dat, "", "", this.str_flds_3_LAT_v4045);
+                            this.solsavan_F805R3_K(dat800I, dat, "", "1", this.str_flds_3_LAT_v4045);
                         }
                         else {
                             this.solsavan_F805R3_K(dat800I, dat, "", "1", this.str_flds_3_LAT);

@@ -96,6 +96,8 @@ namespace CnvSolsavanXml
                         makeDataF714_5(dat); break;
                     case "Достаточность_ден_средства":
                         makeDataF714_6(dat); break;
+                    case "Достаточность_иное":
+                        makeDataF714_7(dat); break;
                     default:
                         break;
                 }
@@ -362,6 +364,46 @@ namespace CnvSolsavanXml
                         "", // Рег_ном_ЦБ
                         "", // ИСИН
                         "",  // Действ_дата
+                        "Обяз_депозит",
+                        "",
+                        "Обяз_брокер",
+                        "Налич_депозит",
+                        "",
+                        "Налич_брокер",
+                        "Ед_изм"
+                    };
+
+                    for (int j = 0; j < sf.Length; j++)
+                    {
+                        SetAtr(el, sf[j],
+                            get_i(sl, j));
+                    }
+                }
+            }
+        }
+
+        private void makeDataF714_7(XmlElement dt)
+        {
+            for (int i = seekFormLine("F714_2"); i < SolsavanStrings.Length; i++)
+            {
+                string sl = get_s(i);
+
+                if (isEndForm(sl))
+                    break;
+
+                if (!string.IsNullOrEmpty(get_i(sl, 0)) && get_i(sl, 17) == "11")
+                {
+                    XmlElement el = xml.CreateElement("Иное");
+                    dt.AppendChild(el);
+
+                    string[] sf = {
+                        "Номер_актива_пп",
+                        "",
+                        "Актив",
+                        "",
+                        "",
+                        "",
+                        "",
                         "Обяз_депозит",
                         "",
                         "Обяз_брокер",
@@ -658,7 +700,9 @@ namespace CnvSolsavanXml
                                     "Обяз_брокер",
                                     "Налич_брокер",
                 
-                                    "Ед_изм" };
+                                    "Ед_изм",
+                                    "Обяз_депозит",
+                                    "Налич_депозит" };
 
                 string[] fv = new string[fn.Length];
                 for (int j = 0; j < fn.Length; j++)
@@ -667,8 +711,10 @@ namespace CnvSolsavanXml
                 }
 
                 line = new SolsavanLine(fv[0], "", fv[1], fv[2]);
-                line_ap_add_empty(line, 5);
-                line_ap_add_3(line, fv[3], "", "");
+                line_ap_add_empty(line, 3);
+                line.Add(fv[6]);
+                line.Add("");
+                line_ap_add_3(line, fv[3], fv[7], "");
                 line_ap_add_3(line, fv[4], fv[5], "D");
                 line_ap_add_3(line, "1", "0", "10");
                 dat714.addLine(line);
@@ -700,11 +746,12 @@ namespace CnvSolsavanXml
                     fv[j] = nvl(nn, fn[j]);
                 }
 
-                line = new SolsavanLine(fv[0], "", fv[1], fv[2]);
-                line_ap_add_empty(line, 5);
-                line_ap_add_3(line, fv[3], "", "");
-                line_ap_add_3(line, fv[4], fv[5], fv[6]);
-                line.Add("D");
+                line = new SolsavanLine(fv[0], "", fv[1], "");
+                line_ap_add_empty(line, 3);
+                line.Add(fv[2]);
+                line.Add("");
+                line_ap_add_3(line, fv[3], fv[4], "");
+                line_ap_add_3(line, fv[5], fv[6], "D");
                 line_ap_add_3(line, "1", "0", "11");
                 dat714.addLine(line);
 

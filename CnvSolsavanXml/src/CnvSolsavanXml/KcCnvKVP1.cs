@@ -144,7 +144,7 @@ namespace CnvSolsavanXml
                     l.Add(DataRZ.Attributes["ОбщКолГол"].Value);
                     l.Add(DataRZ.Attributes["КолГолОблАкц"].Value);
                     l.Add(DataRZ.Attributes["КолГолПрогАкц"].Value);
-                    for (int i = 0; i < 11; i++)
+                    for (int i = 0; i < 12; i++)
                     {
                         l.Add(string.Empty);
                     }

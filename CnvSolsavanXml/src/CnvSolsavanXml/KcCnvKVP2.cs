@@ -183,7 +183,7 @@ namespace CnvSolsavanXml
             {
                 line_ap.Add(nvl(dd, rez[j]));
             }
-            for (int i = 0; i < 11; i++)
+            for (int i = 0; i < 12; i++)
             {
                 line_ap.Add(string.Empty);
             }
@@ -242,7 +242,7 @@ namespace CnvSolsavanXml
                 {
                     line_ap.Add(nvl(DataRZ, s1[j]));
                 }
-                for (int i = 0; i < 11; i++)
+                for (int i = 0; i < 12; i++)
                 {
                     line_ap.Add(string.Empty);
                 }

@@ -100,7 +100,7 @@ namespace CnvSolsavanXmlAdvanced.Converters.Cnv111.FormWriter
             var firstVoDep = question.Elements().Where(x => x.Name.LocalName.StartsWith("во")).FirstOrDefault()?.Elements().FirstOrDefault();
 
             // Вывод первой строки
-            var voFirst = firstVoDep.Elements().FirstOrDefault();
+            var voFirst = firstVoDep?.Elements().FirstOrDefault();
             this.Writer.WriteLineData(
                 new[] { this.qNumber, question.GetAttrValue("Ответ"), Voc.answers[question.GetAttrValue("Ответ")], question.GetAttrValueLeft("КомментДругое", 254) },
                 this.GetDepartmentInfo(firstVoDep),
