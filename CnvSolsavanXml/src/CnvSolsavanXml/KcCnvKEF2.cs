@@ -1303,7 +1303,7 @@ namespace CnvSolsavanXml
                         if (scb == 1)
                         {
                             asx = org.Attributes["НомУчастЭмит"].Value;
-                            tcb = org.Attributes["КодТипаЦБ"].Value;
+                            tcb = nvl(org, "КодТипаЦБ");
                             l.Add(prorg);
                             l.Add(nvl(org, "НомУчастЭмит"));
                             //спр.2.1 код участника
@@ -1363,7 +1363,7 @@ namespace CnvSolsavanXml
                         {
                             string nuch = org.Attributes["НомУчастЭмит"].Value;
 
-                            if (asx != nuch || tcb != org.Attributes["КодТипаЦБ"].Value)
+                            if (asx != nuch || tcb != nvl(org, "КодТипаЦБ"))
                             {
                                 l.Add("");
                                 l.Add(org.Attributes["НомУчастЭмит"].Value);
@@ -1390,7 +1390,7 @@ namespace CnvSolsavanXml
                                 if (asx != nuch)
                                     fm.addLine(l);
                                 asx = nuch;
-                                tcb = org.Attributes["КодТипаЦБ"].Value;
+                                tcb = nvl(org, "КодТипаЦБ");
                                 l = new SolsavanLine();
                                 l.Add("");
                                 l.Add("");

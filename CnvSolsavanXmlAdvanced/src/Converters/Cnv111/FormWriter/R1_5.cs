@@ -103,7 +103,7 @@ namespace CnvSolsavanXmlAdvanced.Converters.Cnv111.FormWriter
             var voFirst = firstVoDep?.Elements().FirstOrDefault();
             this.Writer.WriteLineData(
                 new[] { this.qNumber, question.GetAttrValue("Ответ"), Voc.answers[question.GetAttrValue("Ответ")], question.GetAttrValueLeft("КомментДругое", 254) },
-                this.GetDepartmentInfo(firstVoDep),
+                firstVoDep == null ? new string[3] : this.GetDepartmentInfo(firstVoDep),
                 this.functionPreparator.Prepare(voFirst.GetAttrValues(this.funcAttrs, 5, SolsavanAttributeInfo.Build.NumberSolsavanPos(0x0, 0x4))),
                 new[] { StringCutter.Cut(ref this.comment) },
                 this.firstDoc.GetAttrValues(this.docAttrs, 6, (SolsavanAttributeInfo)null),
